@@ -1,0 +1,19 @@
+/*
+ * Formats a date with the short date pattern of the current culture, so the same value prints
+ * differently on devices set to other locales.
+ */
+using System;
+using System.Globalization;
+
+namespace companion_xamarin.Helpers
+{
+    public static class DateHelper
+    {
+        public static string GetFormattedDate(DateTime dateTime)
+        {
+            var cultureInfo = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
+            string formattedDate = dateTime.ToString(cultureInfo);
+            return formattedDate;
+        }
+    }
+}

@@ -1,0 +1,68 @@
+/*
+ * Settings page code-behind that hands data binding to a view model and saves two switch choices
+ * as app preferences. Each time the page appears, it shows the service controls only on Android
+ * and the Bluetooth-address controls only where the OS version check asks for them.
+ */
+using System;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Essentials;
+using companion_xamarin.ViewModels;
+using companion_xamarin.Helpers;
+using companion_xamarin.Services;
+using System.Linq;
+
+namespace companion_xamarin.Views {
+
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AppSettingsView : ContentPage {
+
+        public AppSettingsView() {
+
+            InitializeComponent();
+            // The IXamarinEssentials service must already be registered with DependencyService
+            // before this page is built.
+            BindingContext = new AppSettingsViewModel(DependencyService.Resolve<IXamarinEssentials>());
+            this.Title = companion_xamarin.Resources.AppResources.app_settings_title;
+        }
+
+        protected override void OnAppearing() {
+
+            base.OnAppearing();
+            SupportLegacyLabel.IsVisible = (Device.RuntimePlatform == "Android") ? true : false;
+            SupportLegacyGrid.IsVisible = (Device.RuntimePlatform == "Android") ? true : false;
+            SupportLegacyNoteLabel.IsVisible = (Device.RuntimePlatform == "Android") ? true : false;
+            LegacyMenuLabel.IsVisible = OsRequiresBdaddrEntry();
+            LegacyMenuGrid.IsVisible = OsRequiresBdaddrEntry();
+            LegacyPromptingLabel.IsVisible = OsRequiresBdaddrEntry();
+        }
+
+        void OnAgreementToggled(object sender, ToggledEventArgs e) {
+
+            // bool.ToString stores the text "True" or "False", not a bool.
+            Preferences.Set(GlobalConstants.AnonymousDataAgree, e.Value.ToString());
+        }
+
+        void OnKeepServiceToggled(object sender, ToggledEventArgs e) {
+
+            Preferences.Set(GlobalConstants.SupportLegacyApps, e.Value.ToString());
+        }
+
+        bool OsRequiresBdaddrEntry() {
+
+            // Every platform other than iOS falls through to the version check.
+            if(Device.RuntimePlatform.Equals("iOS")) {
+                return false;
+            }
+
+            var myVersion = DeviceInfo.VersionString.Split('.');
+
+            if(myVersion.Any()) {
+                return (Convert.ToDouble(myVersion[0]) >= 8) ? true : false;
+            } else {
+                throw new Exception("Error: Unable to parse version string");
+            }
+        }
+    }
+}

@@ -9,7 +9,7 @@
  */
 using companion_xamarin.Resources;
 using companion_xamarin.Views;
-using NewsCorp;
+using static companion_xamarin.Helpers.NewsCorp;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -33,7 +33,7 @@ namespace companion_xamarin.Helpers
 
         public static readonly int DeviceTextHighDefaultFontSize = 18;
 
-        public static readonly int ZalroVikDefaultFontSize = 20;
+        public static readonly int SocketCareDefaultFontSize = 20;
 
         public static readonly string AnonymousDataAgree = "AnonymousDataAgree";
 

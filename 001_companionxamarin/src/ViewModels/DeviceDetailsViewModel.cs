@@ -11,7 +11,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using companion_xamarin.Helpers;
-using companion_xamarin.Helpers.NewsCorp;
+using static companion_xamarin.Helpers.NewsCorp;
 using companion_xamarin.Models;
 using companion_xamarin.Services;
 using companion_xamarin.Validators;

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using companion_xamarin.ExtensionMethods;
 using companion_xamarin.Helpers;
-using companion_xamarin.Helpers.NewsCorp;
+using static companion_xamarin.Helpers.NewsCorp;
 using companion_xamarin.Models;
 using companion_xamarin.Resources;
 using companion_xamarin.Services;

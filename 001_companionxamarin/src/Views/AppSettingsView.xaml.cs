@@ -41,12 +41,12 @@ namespace companion_xamarin.Views {
         void OnAgreementToggled(object sender, ToggledEventArgs e) {
 
             // bool.ToString stores the text "True" or "False", not a bool.
-            Preferences.Set(GlobalConstants.AnonymousDataAgree, e.Value.ToString());
+            DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet(GlobalConstants.AnonymousDataAgree, e.Value.ToString());
         }
 
         void OnKeepServiceToggled(object sender, ToggledEventArgs e) {
 
-            Preferences.Set(GlobalConstants.SupportLegacyApps, e.Value.ToString());
+            DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet(GlobalConstants.SupportLegacyApps, e.Value.ToString());
         }
 
         bool OsRequiresBdaddrEntry() {

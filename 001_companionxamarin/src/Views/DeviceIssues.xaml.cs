@@ -16,7 +16,7 @@ namespace companion_xamarin.Views
         public DeviceIssues(Models.Device selectedDevice)
         {
             InitializeComponent();
-            Title = Resources.AppResources.socket_care_title_page;
+            Title = companion_xamarin.Resources.AppResources.socket_care_title_page;
             // The XAML buttons bind their commands to this view model's troubleshooting, support
             // and replacement commands.
             BindingContext = new DeviceIssuesViewModel(Navigation, selectedDevice, DependencyService.Resolve<IXamarinEssentials>());

@@ -4,7 +4,6 @@
  */
 using companion_xamarin.ValueConverters;
 using companion_xamarin.Helpers;
-using companion_xamarin.Models.ViewModels.Devices;
 using companion_xamarin.Services;
 using companion_xamarin.ViewModels;
 using DLToolkit.Forms.Controls;

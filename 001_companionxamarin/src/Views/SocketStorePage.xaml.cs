@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace companion_xamarin.Views
 {
-    [XamlFilePath("Views/SocketStorePage.xaml")]
     public partial class SocketStorePage : BaseContentPage
     {
         public SocketStorePage(string pageTitle)

@@ -15,7 +15,6 @@ using Xamarin.Forms.Xaml;
 namespace companion_xamarin.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/SocketWebView.xaml")]
 
     public partial class SocketWebView : ContentPage
     {

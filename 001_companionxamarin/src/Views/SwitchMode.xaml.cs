@@ -20,7 +20,6 @@ using wizard_xamarin.Models.Elements;
 namespace companion_xamarin.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/SwitchMode.xaml")]
     public partial class SwitchMode : ContentPage
     {
         /// <summary>

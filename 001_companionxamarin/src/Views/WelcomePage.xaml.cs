@@ -40,15 +40,15 @@ namespace companion_xamarin.Views
             wizard = new WizardController(this);
 
             // Set anonymous data sending to false by default
-            Preferences.Set("AnonymousDataAgree", "False");
+            DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet("AnonymousDataAgree", "False");
             GlobalAppSettings.SendAnonDataEnabled = false;
 
             //In app navigation
             wizard.AddStandardLayout("page1",
-                new StandardLayoutRequest().AddImageFitToPage(true).AddImageSource("manage_your_devices.png").AddImageAspect(Aspect.AspectFit).AddTitle(Resources.AppResources.welcome_slide_title_1).AddText(Resources.AppResources.welcome_slide_text_1));
+                new StandardLayoutRequest().AddImageFitToPage(true).AddImageSource("manage_your_devices.png").AddImageAspect(Aspect.AspectFit).AddTitle(companion_xamarin.Resources.AppResources.welcome_slide_title_1).AddText(companion_xamarin.Resources.AppResources.welcome_slide_text_1));
 
             wizard.AddStandardLayout("page2",
-               new StandardLayoutRequest().AddImageFitToPage(true).AddImageSource("connect_your_device.png").AddImageAspect(Aspect.AspectFit).AddTitle(Resources.AppResources.welcome_slide_title_2).AddText(Resources.AppResources.welcome_slide_text_2));
+               new StandardLayoutRequest().AddImageFitToPage(true).AddImageSource("connect_your_device.png").AddImageAspect(Aspect.AspectFit).AddTitle(companion_xamarin.Resources.AppResources.welcome_slide_title_2).AddText(companion_xamarin.Resources.AppResources.welcome_slide_text_2));
 
             // Page 3 is assembled element by element with chained AddWElement calls, because it
             // holds the opt-in checkbox beside its explanatory text.
@@ -73,7 +73,7 @@ namespace companion_xamarin.Views
                         },
                         new WText
                         {
-                            Text = Resources.AppResources.welcome_slide_text_3,
+                            Text = companion_xamarin.Resources.AppResources.welcome_slide_text_3,
                             Margins = new Thickness(0,10,0,0),
                             TextAlignment = TextAlignment.Start,
                             TextColor = Color.FromHex("#A8A7A7"),
@@ -85,7 +85,7 @@ namespace companion_xamarin.Views
             .AddWElement(
                 new WText
                 {
-                    Text = Resources.AppResources.welcome_slide_title_3,
+                    Text = companion_xamarin.Resources.AppResources.welcome_slide_title_3,
                     FontAttributes = FontAttributes.Bold,
                     FontSize = Constants.StandardFontSize,
                     Margins = Constants.StandardMargin
@@ -99,7 +99,7 @@ namespace companion_xamarin.Views
 
             // Only the last slide carries buttons, each wired to its own handler below.
             wizard.AddStandardLayout("page4",
-               new StandardLayoutRequest().AddImageFitToPage(true).AddImageSource("welcome4.png").AddImageAspect(Aspect.AspectFit).AddTitle(Resources.AppResources.welcome_slide_title_4).AddText(Resources.AppResources.welcome_slide_text_4).AddLeftButton(Resources.AppResources.welcome_slide_button_text_1, Btn_GetStarted).AddRightButton(Resources.AppResources.welcome_slide_button_text_2, Btn_NotNow));
+               new StandardLayoutRequest().AddImageFitToPage(true).AddImageSource("welcome4.png").AddImageAspect(Aspect.AspectFit).AddTitle(companion_xamarin.Resources.AppResources.welcome_slide_title_4).AddText(companion_xamarin.Resources.AppResources.welcome_slide_text_4).AddLeftButton(companion_xamarin.Resources.AppResources.welcome_slide_button_text_1, Btn_GetStarted).AddRightButton(companion_xamarin.Resources.AppResources.welcome_slide_button_text_2, Btn_NotNow));
 
             wizard.SetFinishRoutine(async () =>
             {
@@ -113,7 +113,7 @@ namespace companion_xamarin.Views
         {
             // bool.ToString stores "True" or "False", the same form as the default written in the
             // constructor.
-            Preferences.Set("AnonymousDataAgree", IsChecked.ToString());
+            DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet("AnonymousDataAgree", IsChecked.ToString());
             GlobalAppSettings.SendAnonDataEnabled = IsChecked;
         }
         private async Task FinishRoutine()

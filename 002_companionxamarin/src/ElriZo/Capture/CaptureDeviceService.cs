@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using ConvertService = ElriZo.CaptureXamarin.ConvertService;
+using ConvertService = ElriZo.Capture.ConvertService;
 
 namespace ElriZo.Capture
 {

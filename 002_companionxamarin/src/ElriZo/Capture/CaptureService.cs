@@ -1,9 +1,11 @@
 using System;
 using System.Threading.Tasks;
 using System.Threading;
+#if __ANDROID__
 using Android.Runtime;
 using Android.OS;
 using Android.App;
+#endif
 using System.Runtime.CompilerServices;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,0 +1,76 @@
+/*
+ * The application: registers the project's own services with DependencyService (a platform head
+ * may register its own first), opens the capture client, turns the capture helper's scanner
+ * events into NewsCorp messages, and starts on the welcome walkthrough.
+ */
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using companion_xamarin.Helpers;
+using companion_xamarin.Services;
+using companion_xamarin.Services.Implementations;
+using companion_xamarin.Views;
+using ElriZo.Capture;
+using Microsoft.AppCenter.Analytics;
+using Xamarin.Forms;
+
+namespace companion_xamarin
+{
+    public partial class App : Application
+    {
+        public const string AppInfo = "android:com.elrizo.companion";
+
+        public static CaptureHelper captureHelper;
+        static CaptureService captureService;
+
+        public App()
+        {
+            if (DependencyService.Get<IXamarinEssentials>() == null)
+                DependencyService.Register<IXamarinEssentials, XamarinEssentials>();
+            var essentials = DependencyService.Get<IXamarinEssentials>();
+            if (DependencyService.Get<IDevicesService>() == null)
+                DependencyService.RegisterSingleton<IDevicesService>(new DevicesService(new ScannerStorage(essentials, new MasterAccess(essentials))));
+
+            MainPage = new NavigationPage(new WelcomePage()) { BarBackgroundColor = Color.FromHex(GlobalConstants.BarBackgroundColor) };
+            _ = RestartCaptureClientAsync();
+        }
+
+        /// <summary>Closes any open capture client and opens a new one, with a fresh helper on it.</summary>
+        public async Task RestartCaptureClientAsync()
+        {
+            if (captureService != null)
+                await captureService.CloseAsync();
+            captureService = new CaptureService();
+            var helper = new CaptureHelper(captureService.captureCore);
+            helper.DeviceArrival += (sender, device) => new NewsCorp.DeviceArrival
+            {
+                DeviceName = device.GetDeviceInfo().Name,
+                DeviceType = device.GetDeviceInfo().Type,
+                DeviceGuid = device.GetDeviceInfo().Guid,
+                BluetoothAddress = device.BluetoothAddress,
+            }.Post(this);
+            helper.DeviceRemoval += (sender, device) => new NewsCorp.DeviceRemoval
+            {
+                DeviceName = device.GetDeviceInfo().Name,
+                DeviceType = device.GetDeviceInfo().Type,
+                DeviceGuid = device.GetDeviceInfo().Guid,
+                DeviceBluetoothAddress = device.BluetoothAddress,
+            }.Post(this);
+            helper.DecodedData += (sender, e) => new NewsCorp.DeviceDecodedData { Data = e.Data, Source = e.Device.GetDeviceInfo().Name }.Post(this);
+            captureHelper = helper;
+            long result = await captureService.OpenAsync(AppInfo);
+            DebugPrint("Capture client opened: " + result);
+        }
+
+        public static void DebugPrint(string message, string tag = "COMPANION2")
+        {
+            Console.WriteLine($"[{tag}] {DateTimeOffset.Now:HH:mm:ss:fff}: {message}");
+        }
+
+        public static void PostAnalytics(string name, IDictionary<string, string> parameters = null)
+        {
+            if (GlobalAppSettings.SendAnonDataEnabled)
+                Analytics.TrackEvent(name, parameters);
+        }
+    }
+}

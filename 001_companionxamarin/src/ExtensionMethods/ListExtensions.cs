@@ -27,7 +27,7 @@ namespace companion_xamarin.ExtensionMethods
 
             foundDevice = null;
 
-            var masterListStr = Preferences.Get("ScannerDBMasterList", string.Empty);
+            var masterListStr = Xamarin.Forms.DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesGet("ScannerDBMasterList", string.Empty);
 
             if (!String.IsNullOrEmpty(bdAddr))
             {

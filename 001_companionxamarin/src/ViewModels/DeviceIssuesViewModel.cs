@@ -63,7 +63,7 @@ namespace companion_xamarin.ViewModels
 
                 if (_essentials.IsConnectedToInternet())
                 {
-                    await Browser.OpenAsync(url);
+                    await _essentials.OpenAsync(new Uri(url));
                     // The screen is popped only after the browser call returns, so the user comes
                     // back to the previous page rather than this help screen.
                     await Navigation.PopAsync();

@@ -56,7 +56,7 @@ namespace companion_xamarin.Views {
                 return false;
             }
 
-            var myVersion = DeviceInfo.VersionString.Split('.');
+            var myVersion = DependencyService.Resolve<Services.IXamarinEssentials>().GetOSVersionNumber().Split('.');
 
             if(myVersion.Any()) {
                 return (Convert.ToDouble(myVersion[0]) >= 8) ? true : false;

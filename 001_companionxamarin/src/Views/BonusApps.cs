@@ -39,7 +39,7 @@ namespace companion_xamarin.Views
 
             if (_essentials.IsConnectedToInternet())
             {
-                Launcher.OpenAsync(new Uri(translatedItem.URL));
+                _essentials.OpenAsync(new Uri(translatedItem.URL));
             }
             else
             {

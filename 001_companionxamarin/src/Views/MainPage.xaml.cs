@@ -39,7 +39,7 @@ namespace companion_xamarin.Views
         public MainPage()
         {
             InitializeComponent();
-            var height = DeviceDisplay.MainDisplayInfo.Height;
+            var height = DependencyService.Resolve<IXamarinEssentials>().GetDevicePixelHeight();
             BindingContext = new MenuViewModel();
             instanceCount++;
             App.DebugPrint($"***** Instance count of MainPage is now {instanceCount}", "COMPANION2");

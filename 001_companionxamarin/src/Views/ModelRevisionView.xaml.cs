@@ -108,7 +108,7 @@ namespace companion_xamarin.Views
             current.RevisionImage.Source = (string)newValue;
             // The width comes from the display in pixels, not from the page size; for example, a
             // display width of 1080 gives 1080 / 0.8 = 1350.
-            current.RevisionImage.WidthRequest = DeviceDisplay.MainDisplayInfo.Width/0.8;
+            current.RevisionImage.WidthRequest = DependencyService.Resolve<Services.IXamarinEssentials>().GetDevicePixelWidth()/0.8;
         }
 
         private void Yes_Clicked(object sender, EventArgs e)

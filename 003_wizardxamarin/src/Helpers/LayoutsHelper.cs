@@ -24,8 +24,7 @@ namespace wizard_xamarin.Helpers
             var buttonL = request.LeftButton != null;
             var buttonR = request.RightButton != null;
 
-            var mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
-            var deviceHeight = mainDisplayInfo.Height;
+            var deviceHeight = GlobalHelper.GetDeviceHeight();
 
             // [1] Create Buttons
             var buttonGroup = new WButtonGroup();

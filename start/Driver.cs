@@ -12,6 +12,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using companion_xamarin;
+using companion_xamarin.Models;
+using companion_xamarin.Views;
 using ElriZo.Capture;
 using FormsPlatformStandIn;
 using PhoneStandIn;
@@ -127,7 +129,11 @@ namespace companion_start
             SimulatedScanners.Find(nameOrAddress) ?? SimulatedScanners.All.FirstOrDefault(s => s.Name.Contains(nameOrAddress, StringComparison.OrdinalIgnoreCase))
             ?? throw new ArgumentException("no scanner " + nameOrAddress);
 
-        Element Input(string number) => int.TryParse(number, out var n) && Collect(Top) != null && n < inputs.Count ? inputs[n] : throw new ArgumentException("no input " + number);
+        Element Input(string number)
+        {
+            Collect(Top);
+            return int.TryParse(number, out var n) && n < inputs.Count ? inputs[n] : throw new ArgumentException("no input " + number);
+        }
 
         static void Toggle(Element input)
         {
@@ -160,23 +166,14 @@ namespace companion_start
 
         string Menu(string text)
         {
-            var main = Chain().OfType<MasterDetailPage>().FirstOrDefault() ?? throw new InvalidOperationException("no menu on this page");
-            var list = (ListView)((ContentPage)main.Master).Content.FindByName("menuItemsList") ?? Descendants(main.Master).OfType<ListView>().First();
-            var entries = list.ItemsSource.Cast<object>().ToList();
-            if (text.Length == 0) return string.Join("\n", entries.Select(e => Text(e.GetType().GetProperty("Title")?.GetValue(e))));
-            int index = entries.FindIndex(e => string.Equals(Text(e.GetType().GetProperty("Title")?.GetValue(e)), text, StringComparison.OrdinalIgnoreCase));
+            var main = Chain().OfType<MainPage>().FirstOrDefault() ?? throw new InvalidOperationException("no menu on this page");
+            var list = ((MenuPage)main.Master).menuItemsList;
+            var entries = list.ItemsSource.Cast<MainMenuItem>().ToList();
+            if (text.Length == 0) return string.Join("\n", entries.Select(e => e.Title));
+            int index = entries.FindIndex(e => string.Equals(e.Title, text, StringComparison.OrdinalIgnoreCase));
             if (index < 0) throw new ArgumentException("no menu item " + text);
             Run(() => list.NotifyRowTapped(index, null));
             return Show();
-        }
-
-        static IEnumerable<Element> Descendants(Element element)
-        {
-            foreach (var child in ((IElementController)element).LogicalChildren)
-            {
-                yield return child;
-                foreach (var below in Descendants(child)) yield return below;
-            }
         }
 
         static string Text(object value) => value?.ToString()?.Replace("\n", " ").Trim() ?? "";

@@ -20,13 +20,7 @@ namespace PhoneStandIn
 {
     public static class Phone
     {
-        public static readonly List<string> Log = new List<string>();
-
-        public static void Print(string line)
-        {
-            lock (Log) Log.Add(line);
-            Console.WriteLine(line);
-        }
+        public static void Print(string line) => Console.WriteLine(line);
 
         /// <summary>Registers every phone service; preferences go to prefsFile.</summary>
         public static void Register(string prefsFile)

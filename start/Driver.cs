@@ -96,14 +96,16 @@ namespace companion_start
                     case "help": return "show | tap <text> | pick <n> | toggle <n> | type <n> <text> | choose <n> <option> | back | answer <button or text> | menu [item] | scanners | connect|disconnect <scanner> | scan <scanner> <data> | quit";
                     case "tap": Tap(arg); break;
                     case "pick": Collect(Top); Run(items[int.Parse(arg)]); break;
-                    case "toggle": Run(() => Toggle(Input(arg))); break;
+                    case "toggle": var input = Input(arg); Run(() => Toggle(input)); break;
                     case "type":
                         var typed = arg.Split(' ', 2);
-                        Run(() => { var entry = (InputView)Input(typed[0]); entry.Text = typed.Length > 1 ? typed[1] : ""; (entry as Entry)?.SendCompleted(); });
+                        var entry = (InputView)Input(typed[0]);
+                        Run(() => { entry.Text = typed.Length > 1 ? typed[1] : ""; (entry as Entry)?.SendCompleted(); });
                         break;
                     case "choose":
                         var chosen = arg.Split(' ', 2);
-                        Run(() => { var picker = (Picker)Input(chosen[0]); picker.SelectedIndex = picker.Items.IndexOf(chosen[1]); });
+                        var picker = (Picker)Input(chosen[0]);
+                        Run(() => { picker.SelectedIndex = picker.Items.IndexOf(chosen[1]); });
                         break;
                     case "back": Run(() => { if (!App.MainPage.SendBackButtonPressed()) Console.WriteLine("(the app would close)"); }); break;
                     case "answer": Run(() => Answer(arg)); break;

@@ -32,6 +32,8 @@ namespace FormsPlatformStandIn
             Device.Info = new PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            // The XAML loader's services (style sheet resources) are found among the loaded assemblies.
+            typeof(Xamarin.Forms.Xaml.Extensions).Assembly.GetTypes();
         }
 
         public static void Post(Action action) => queue.Add(action);

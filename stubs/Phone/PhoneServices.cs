@@ -1,10 +1,11 @@
 /*
  * Stand-in for the phone: the platform services a head registers with DependencyService, kept in
  * this process. Preferences live in a JSON file, URLs opened are printed, the network is up unless
- * COMPANION_OFFLINE=1, and Bluetooth discovery pairs the simulated scanners that are not yet
+ * COMPANION_OFFLINE=1, and Bluetooth discovery pairs the first simulated scanner that is not yet
  * connected.
  */
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -106,12 +107,11 @@ namespace PhoneStandIn
     {
         public void DiscoverAndPair()
         {
-            foreach (var scanner in SimulatedScanners.All.ToArray())
-                if (!scanner.Connected)
-                {
-                    Phone.Print("[bluetooth] paired " + scanner.Name);
-                    SimulatedScanners.Connect(scanner);
-                }
+            // The scanner in pairing mode: the first one not yet connected.
+            var scanner = SimulatedScanners.All.FirstOrDefault(s => !s.Connected);
+            if (scanner == null) return;
+            Phone.Print("[bluetooth] paired " + scanner.Name);
+            SimulatedScanners.Connect(scanner);
         }
     }
 

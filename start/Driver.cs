@@ -92,7 +92,7 @@ namespace companion_start
             {
                 switch (words[0])
                 {
-                    case "show": break;
+                    case "show": Run(() => { }); break;
                     case "help": return "show | tap <text> | pick <n> | toggle <n> | type <n> <text> | choose <n> <option> | back | answer <button or text> | menu [item] | scanners | connect|disconnect <scanner> | scan <scanner> <data> | quit";
                     case "tap": Tap(arg); break;
                     case "pick": Collect(Top); Run(items[int.Parse(arg)]); break;

@@ -33,7 +33,7 @@ namespace FormsPlatformStandIn
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             // The XAML loader's services (style sheet resources) are found among the loaded assemblies.
-            typeof(Xamarin.Forms.Xaml.Extensions).Assembly.GetTypes();
+            _ = typeof(Xamarin.Forms.Xaml.Extensions).Assembly;
         }
 
         public static void Post(Action action) => queue.Add(action);

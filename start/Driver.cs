@@ -110,7 +110,7 @@ namespace companion_start
                     case "back": Run(() => { if (!App.MainPage.SendBackButtonPressed()) Console.WriteLine("(the app would close)"); }); break;
                     case "answer": Run(() => Answer(arg)); break;
                     case "menu": return Menu(arg);
-                    case "scanners": return string.Join("\n", SimulatedScanners.All.Select(s => $"{s.Name} {s.BluetoothAddress} {(s.Connected ? "connected" : "not connected")} battery {s.BatteryLevel}%"));
+                    case "scanners": return string.Join("\n", SimulatedScanners.All.Select(s => $"{s.Name} {s.BluetoothAddress} {(s.Connected ? "connected" : "not connected")} battery {s.BatteryLevel}% resets {s.Resets}{string.Concat(s.Properties.Select(p => $" 0x{p.Key:x}={p.Value}"))}"));
                     case "connect": Run(() => SimulatedScanners.Connect(Scanner(arg))); break;
                     case "disconnect": Run(() => SimulatedScanners.Disconnect(Scanner(arg))); break;
                     case "scan":

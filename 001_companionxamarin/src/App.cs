@@ -42,9 +42,10 @@ namespace companion_xamarin
                 await captureService.CloseAsync();
             captureService = new CaptureService();
             var helper = new CaptureHelper(captureService.captureCore);
-            helper.DeviceArrival += (sender, device) => new NewsCorp.DeviceArrival
+            helper.DeviceArrival += async (sender, device) => new NewsCorp.DeviceArrival
             {
                 DeviceName = device.GetDeviceInfo().Name,
+                BatteryLevel = (await device.GetBatteryLevelAsync()).Percentage,
                 DeviceType = device.GetDeviceInfo().Type,
                 DeviceGuid = device.GetDeviceInfo().Guid,
                 BluetoothAddress = device.BluetoothAddress,
@@ -60,6 +61,9 @@ namespace companion_xamarin
             captureHelper = helper;
             long result = await captureService.OpenAsync(AppInfo);
             DebugPrint("Capture client opened: " + result);
+            var version = (await captureService.GetPropertyAsync(new CapturePropertyService { ID = CapturePropertyIds.Version })).Property?.Version;
+            if (version != null)
+                ScannerProperties.CaptureVersion = $"{version.dwMajor}.{version.dwMiddle}.{version.dwMinor}.{version.dwBuild}";
         }
 
         public static void DebugPrint(string message, string tag = "COMPANION2")

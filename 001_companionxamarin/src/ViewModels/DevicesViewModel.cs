@@ -39,6 +39,7 @@ namespace companion_xamarin.ViewModels
             DeviceAdded.Subscribe(this, a => Xamarin.Forms.Device.BeginInvokeOnMainThread(() => AddOrUpdate(a.Device)));
             DeviceManuallyAdded.Subscribe(this, a => Xamarin.Forms.Device.BeginInvokeOnMainThread(() => AddOrUpdate(a.Device)));
             DeviceUpdated.Subscribe(this, a => Xamarin.Forms.Device.BeginInvokeOnMainThread(() => AddOrUpdate(a.Device)));
+            DeviceDetailsNavigation.Subscribe(this, _ => Xamarin.Forms.Device.BeginInvokeOnMainThread(async () => await OpenPairedDeviceAsync()));
         }
 
         public ObservableCollection<DeviceBase> Devices { get; }
@@ -86,12 +87,22 @@ namespace companion_xamarin.ViewModels
         void AddOrUpdate(Device device, bool store = true)
         {
             if (device?.BdAddr == null) return;
+            // A record built from a message or the web carries no live state: the capture list has it.
+            device.Connected |= App.captureHelper?.GetDevicesList().Any(d => d.BluetoothAddress == device.BdAddr) == true;
             if (Devices.FindDeviceByBluetoothAddress(device.BdAddr, out var listed))
                 Devices[Devices.IndexOf(listed)] = device;
             else
                 Devices.Insert(Devices.Count - 1, device);
             if (store)
                 _devicesService.StoreDeviceInDatabase(device);
+        }
+
+        /// <summary>The connected dialog's done button: back to My devices, then the paired scanner's details.</summary>
+        async Task OpenPairedDeviceAsync()
+        {
+            await Application.Current.MainPage.Navigation.PopToRootAsync();
+            if (Devices.FindDeviceByBluetoothAddress(DialogHelper.DeviceAddress, out var paired))
+                await NavigateToDetailAsync(paired);
         }
 
         async Task NavigateToDetailAsync(DeviceBase device)

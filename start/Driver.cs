@@ -80,7 +80,12 @@ namespace companion_start
         {
             var chain = Chain();
             foreach (var gone in shown.Where(p => !chain.Contains(p)).Reverse()) gone.SendDisappearing();
-            foreach (var page in chain.Where(p => !shown.Contains(p))) page.SendAppearing();
+            foreach (var page in chain.Where(p => !shown.Contains(p)))
+            {
+                // A renderer marks a shown page as on the platform; only then does it raise its alerts.
+                platformEnabled.SetValue(page, true);
+                page.SendAppearing();
+            }
             shown = chain;
         }
 
@@ -275,6 +280,7 @@ namespace companion_start
             else text.Append(Text(item) + "\n");
         }
 
+        static readonly PropertyInfo platformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         static readonly MethodInfo sendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
         /// <summary>What a tap on the view does: the tap recognizer on it or on the nearest view holding it.</summary>

@@ -265,8 +265,7 @@ namespace companion_xamarin.Helpers
             };
 
             // Logs a Register analytics event tagged with the wizard origin, then opens the
-            // registration page for DeviceAddress in an external app when the launcher can open
-            // it; otherwise nothing happens.
+            // registration page for DeviceAddress in the browser.
             registerButton.Clicked += async (object sender, EventArgs e) =>
             {
                 App.PostAnalytics("Register", new Dictionary<string, string>
@@ -276,8 +275,7 @@ namespace companion_xamarin.Helpers
                 // DeviceAddress is concatenated as it is; if it is null, the scanner parameter is
                 // left empty.
                 string url = "https://support.vendor.example/registration/form2.html?scanner="+DeviceAddress;
-                if (await Launcher.CanOpenAsync(url))
-                    await Launcher.OpenAsync(url);
+                await DependencyService.Resolve<Services.IXamarinEssentials>().OpenAsync(new Uri(url));
             };
 
             StackLayout pairingStackLayout = new StackLayout

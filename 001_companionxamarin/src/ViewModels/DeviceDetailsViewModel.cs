@@ -435,13 +435,9 @@ namespace companion_xamarin.ViewModels
             };
 
             App.PostAnalytics("Register", parameters);
-            // The link carries the scanner's Bluetooth address as its query value; if the launcher
-            // cannot open it, nothing happens.
+            // The link carries the scanner's Bluetooth address as its query value.
             var uri = "https://support.registration.example/registration/form2.html?scanner=" + SelectedDevice.BdAddr;
-            if (await Launcher.CanOpenAsync(uri))
-            {
-                await Launcher.OpenAsync(uri);
-            }
+            await _essentials.OpenAsync(new Uri(uri));
         }
 
         private async Task RetrieveDeviceDetailsAsync()

@@ -88,7 +88,12 @@ namespace companion_xamarin.ViewModels
         {
             if (device?.BdAddr == null) return;
             // A record built from a message or the web carries no live state: the capture list has it.
-            device.Connected |= App.captureHelper?.GetDevicesList().Any(d => d.BluetoothAddress == device.BdAddr) == true;
+            var live = App.captureHelper?.GetDevicesList().Find(d => d.BluetoothAddress == device.BdAddr);
+            if (live != null)
+            {
+                device.Connected = true;
+                device.Guid = live.GetDeviceInfo().Guid;
+            }
             if (Devices.FindDeviceByBluetoothAddress(device.BdAddr, out var listed))
                 Devices[Devices.IndexOf(listed)] = device;
             else

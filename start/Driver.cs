@@ -38,11 +38,10 @@ namespace companion_start
             FormsPlatform.Init();
             Phone.Register(Path.Combine(dataDir, "companion-prefs.json"));
             var driver = new Driver { server = new DevicesServer(Path.Combine(AppContext.BaseDirectory, "devices.json")) };
-            if (SimulatedScanners.All.Count == 0)
-            {
-                SimulatedScanners.Add("Scanner D750 [C3D4]", "0005A1B2C3D4", 0, 80);
-                SimulatedScanners.Add("Scanner S700 [C3D5]", "0005A1B2C3D5", 0, 40);
-            }
+            // The scanners in reach, none connected yet.
+            lock (SimulatedScanners.All) SimulatedScanners.All.Clear();
+            SimulatedScanners.Add("Scanner D750 [C3D4]", "0005A1B2C3D4", 0, 80);
+            SimulatedScanners.Add("Scanner S700 [C3D5]", "0005A1B2C3D5", 0, 40);
             MessagingCenter.Subscribe<Page, AlertArguments>(driver, Page.AlertSignalName, (p, a) => driver.pending = a);
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(driver, Page.ActionSheetSignalName, (p, a) => driver.pending = a);
             MessagingCenter.Subscribe<Page, PromptArguments>(driver, Page.PromptSignalName, (p, a) => driver.pending = a);

@@ -41,12 +41,17 @@ namespace FormsPlatformStandIn
         /// <summary>Runs queued work on the main thread until nothing has arrived for <paramref name="quiet"/>.</summary>
         public static void RunUntilIdle(int quiet = 300, int max = 10000)
         {
+            // The thread that runs the queue is the main thread, whichever thread that is now.
+            mainThread = Thread.CurrentThread;
+            var caller = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new MainContext());
             var started = DateTime.UtcNow;
             while ((DateTime.UtcNow - started).TotalMilliseconds < max && queue.TryTake(out var action, quiet))
             {
                 try { action(); }
                 catch (Exception ex) { Console.WriteLine("Error on main thread: " + ex); }
             }
+            SynchronizationContext.SetSynchronizationContext(caller);
         }
 
         class MainContext : SynchronizationContext

@@ -1,36 +1,150 @@
+using System;
 using System.IO;
+using System.Linq;
 using companion_start;
 using companion_xamarin.Helpers;
+using companion_xamarin.Services;
+using ElriZo.Capture;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace companion_tests
 {
-    public class JobTests
+    /// <summary>Each test starts the app afresh, with its own preferences, and drives it as a user would.</summary>
+    public class JobTests : IDisposable
     {
-        static readonly Driver driver = Driver.Start(Directory.CreateTempSubdirectory().FullName);
+        const string D750 = "0005A1B2C3D4";
+        readonly Driver driver = Driver.Start(Directory.CreateTempSubdirectory().FullName);
+
+        public void Dispose() => driver.Dispose();
+
+        /// <summary>Runs the commands in order and gives what the last one shows; none may fail.</summary>
+        string Do(params string[] commands)
+        {
+            string shown = "";
+            foreach (var command in commands)
+            {
+                shown = driver.Execute(command);
+                Assert.False(shown.StartsWith("Cannot"), command + ": " + shown);
+            }
+            return shown;
+        }
+
+        string ToMyDevices() => Do("tap NextButton", "tap NextButton", "tap NextButton", "tap Not now");
+
+        string PairD750()
+        {
+            ToMyDevices();
+            return Do("pick 0", "tap duraScan700", "pick 3", "tap NextButton", "tap FinishButton");
+        }
+
+        static SimulatedScanner Scanner => SimulatedScanners.Find(D750);
+        static IDevicesService Devices => DependencyService.Resolve<IDevicesService>();
 
         [Fact]
-        public void AppStartsOnTheWelcomeWizard()
+        public void WelcomeWizardStepsToMyDevicesAndKeepsTheOptIn()
         {
-            Assert.Contains("WelcomePage", driver.Execute("show"));
+            Assert.Contains("WelcomePage", Do("show"));
+            Do("tap NextButton", "tap NextButton", "toggle 0");
+            Assert.Equal("True", DependencyService.Resolve<IXamarinEssentials>().PreferencesGet("AnonymousDataAgree", ""));
+            var shown = Do("tap NextButton", "tap Not now");
+            Assert.Contains("My devices", shown);
+            Assert.Contains("Add new device", shown);
         }
 
         [Fact]
-        public void BluetoothAddressTextNeedsTwelveHexDigits()
+        public void EachMenuItemOpensItsPage()
         {
-            Assert.True(BTHelper.IsBlueToothAddressTextValid("0005A1B2C3D4"));
+            ToMyDevices();
+            Assert.Equal(new[] { "My devices", "Apps", "Buy devices", "Feedback", "App settings", "About" }, Do("menu").Split('\n'));
+            Assert.Contains("Bonus apps", Do("menu Apps"));
+            Assert.Contains("localhost:5080/store", Do("menu Buy devices"));
+            Assert.Contains("AppSettingsView", Do("menu App settings"));
+            Assert.Contains("Capture version: 1.0.0.0", Do("menu About"));
+            Assert.Contains("Add new device", Do("menu My devices"));
+        }
+
+        [Fact]
+        public void PairingAScannerAddsItAndOpensItsDetails()
+        {
+            Assert.Contains("Scanner D750 [C3D4] is connected", PairD750());
+            Assert.True(Scanner.Connected);
+            Assert.NotNull(Devices.GetDeviceFromDatabase(D750));
+            var details = Do("tap Done");
+            Assert.Contains("DeviceDetails", details);
+            Assert.Contains("Beep on scan", details);
+            Assert.Contains("Socket D750 [B2C3D4]", Do("back"));
+        }
+
+        [Fact]
+        public void DetailsShowTheRecordAndChangeTheScannersBeep()
+        {
+            PairD750();
+            Do("tap Done", "back");
+            var details = Do("pick 0");
+            Assert.Contains("D750-0001", details);
+            Assert.Contains("battery_75.png", details);
+            Assert.Contains("[switch 1] on", details);
+            Assert.Contains("[switch 1] off", Do("toggle 1"));
+            Assert.Equal(2, (int)Scanner.Properties[CapturePropertyIds.DecodeAction]);
+        }
+
+        [Fact]
+        public void ScannerLeavingAndComingBackShowsOnItsDetails()
+        {
+            PairD750();
+            Do("tap Done");
+            Assert.Contains("Disconnected", Do("disconnect D750"));
+            Assert.Contains("Beep on scan", Do("connect D750"));
+        }
+
+        [Fact]
+        public void BasicModeWizardResetsTheScanner()
+        {
+            PairD750();
+            Do("tap Done", "tap Basic mode", "tap NextButton");
+            Assert.Equal(1, Scanner.Resets);
+            Assert.Contains("My devices", Do("tap NextButton", "tap FinishButton"));
+        }
+
+        [Fact]
+        public void DeviceIssuesOffersTroubleshootingAndReplacement()
+        {
+            PairD750();
+            var issues = Do("tap Done", "tap Having issues?");
+            Assert.Contains("Device issues", issues);
+            Assert.Contains("localhost:5080/troubleshooting", Do("tap Scanner troubleshooting"));
+        }
+
+        [Fact]
+        public void RemovingADeviceTakesItOffMyDevices()
+        {
+            PairD750();
+            Do("tap Done", "tap Remove device");
+            Assert.Contains("My devices", Do("answer Yes"));
+            Assert.Null(Devices.GetDeviceFromDatabase(D750));
+        }
+
+        [Fact]
+        public void AnAddressThatIsNotHexIsRefused()
+        {
+            ToMyDevices();
+            var shown = Do("pick 0", "type 0 00:05:A1:B2", "tap Add");
+            Assert.Contains("Invalid Bluetooth address", shown);
+            Assert.True(BTHelper.IsBlueToothAddressTextValid(D750));
             Assert.False(BTHelper.IsBlueToothAddressTextValid("00:05:A1:B2:C3:D4"));
         }
 
         [Fact]
-        public void DeviceRecordIsParsed()
+        public void DeviceRecordIsParsedAndNamed()
         {
             var detail = ScannerProperties.ParseJsonToDeviceDetail(
                 "{\"IsRegistered\":true,\"Warranty\":{\"Description\":\"w\",\"EndDate\":\"2027-06-30\"},\"Product\":{\"Description\":\"ElriZo D750, x\",\"SerialNumber\":\"S1\"}}");
             Assert.True(detail.IsRegistered);
             Assert.Equal("S1", detail.SerialNumber);
+            Assert.StartsWith("D750", ScannerProperties.GetFinalScannerModelName("ElriZo D750, x"));
         }
     }
 }

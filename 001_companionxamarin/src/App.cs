@@ -1,6 +1,6 @@
 /*
  * The application: registers the project's own services with DependencyService (a platform head
- * may register its own first), opens the capture client, turns the capture helper's scanner
+ * may register its own essentials first), opens the capture client, turns the capture helper's scanner
  * events into NewsCorp messages, and starts on the welcome walkthrough.
  */
 using System;
@@ -28,8 +28,7 @@ namespace companion_xamarin
             if (DependencyService.Get<IXamarinEssentials>() == null)
                 DependencyService.Register<IXamarinEssentials, XamarinEssentials>();
             var essentials = DependencyService.Get<IXamarinEssentials>();
-            if (DependencyService.Get<IDevicesService>() == null)
-                DependencyService.RegisterSingleton<IDevicesService>(new DevicesService(new ScannerStorage(essentials, new MasterAccess(essentials))));
+            DependencyService.RegisterSingleton<IDevicesService>(new DevicesService(new ScannerStorage(essentials, new MasterAccess(essentials))));
 
             MainPage = new NavigationPage(new WelcomePage()) { BarBackgroundColor = Color.FromHex(GlobalConstants.BarBackgroundColor) };
             _ = RestartCaptureClientAsync();

@@ -53,13 +53,16 @@ namespace companion_xamarin.ViewModels
             set { _selectedDevice = value; OnPropertyChanged(nameof(SelectedDevice)); }
         }
 
-        /// <summary>Reloads the stored scanners, keeping the live connection state of those already listed.</summary>
+        /// <summary>Reloads the stored scanners, keeping the live connection state and battery of those already listed.</summary>
         public async void OnAppearing()
         {
             foreach (var stored in await _devicesService.GetAllDevicesAsync())
             {
                 if (Devices.FindDeviceByBluetoothAddress(stored.BdAddr, out var listed))
+                {
                     stored.Connected = listed.Connected;
+                    stored.BatteryLevel = listed.BatteryLevel;
+                }
                 AddOrUpdate(stored, store: false);
             }
             foreach (var gone in Devices.OfType<Device>().Where(d => _devicesService.GetDeviceFromDatabase(d.BdAddr) == null).ToList())
@@ -95,7 +98,11 @@ namespace companion_xamarin.ViewModels
                 device.Guid = live.GetDeviceInfo().Guid;
             }
             if (Devices.FindDeviceByBluetoothAddress(device.BdAddr, out var listed))
+            {
+                if (device.BatteryLevel == 0)
+                    device.BatteryLevel = listed.BatteryLevel;
                 Devices[Devices.IndexOf(listed)] = device;
+            }
             else
                 Devices.Insert(Devices.Count - 1, device);
             if (store)

@@ -4,6 +4,8 @@ using Android.Graphics.Drawables;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(companion_xamarin.CustomViews.BorderedEditor), typeof(companion_xamarin.Droid.CustomRenderers.BorderedEditorRenderer))]
+
 namespace companion_xamarin.Droid.CustomRenderers
 {
 

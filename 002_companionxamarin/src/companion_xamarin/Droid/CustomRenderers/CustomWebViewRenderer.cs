@@ -5,6 +5,8 @@ using Android.Webkit;
 using Android.Content;
 using System.Net;
 
+[assembly: ExportRenderer(typeof(companion_xamarin.Views.Controls.CustomWebView), typeof(companion_xamarin.Droid.CustomRenderers.CustomWebViewRenderer))]
+
 namespace companion_xamarin.Droid.CustomRenderers
 {
     public class CustomWebViewRenderer : WebViewRenderer

@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Content.PM;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(companion_xamarin.Droid.CustomRenderers.VersionAndBuild_Android))]
 
 namespace companion_xamarin.Droid.CustomRenderers
 {

@@ -10,6 +10,7 @@ using System;
 using System.IO;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(companion_xamarin.Droid.DependencyServices.PrintService))]
 namespace companion_xamarin.Droid.DependencyServices
 {
     /// <summary>

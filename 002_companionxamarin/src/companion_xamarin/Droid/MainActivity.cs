@@ -32,7 +32,7 @@ namespace companion_xamarin.Droid
 	   Theme = "@style/MainTheme",
 	   MainLauncher = true,
 	   ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
-	public class MainActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity, IDialogInterfaceOnDismissListener
+	public class MainActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity, IDialogInterfaceOnDismissListener, IDiscoveryHelper
 	{
         /// <summary>
         /// REQUEST_STORAGE is 0 and REQUEST_LOCATION is 1. Any other request code falls through to
@@ -232,6 +232,7 @@ namespace companion_xamarin.Droid
 			global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
 
             layout = FindViewById(Android.Resource.Id.Content);
+			Xamarin.Forms.DependencyService.RegisterSingleton<IDiscoveryHelper>(this);
 			companionApp = new App();
 			LoadApplication(companionApp);
 
@@ -275,6 +276,8 @@ namespace companion_xamarin.Droid
 
 		
 		public BluetoothAdapter BtAdapter = BluetoothAdapter.DefaultAdapter;
+
+		void IDiscoveryHelper.DiscoverAndPair() => DiscoverAndPair();
 
 		public bool DiscoverAndPair()
 		{

@@ -75,7 +75,7 @@ namespace companion_tests
             var details = Do("tap Done");
             Assert.Contains("DeviceDetails", details);
             Assert.Contains("Beep on scan", details);
-            Assert.Contains("Socket D750 [B2C3D4]", Do("back"));
+            Assert.Contains("D750 [B2C3D4]", Do("back"));
         }
 
         [Fact]

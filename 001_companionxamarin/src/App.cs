@@ -1,7 +1,7 @@
 /*
  * The application: registers the project's own services with DependencyService (a platform head
- * may register its own essentials first), opens the capture client, turns the capture helper's scanner
- * events into NewsCorp messages, and starts on the welcome walkthrough.
+ * may register its own essentials first), opens the capture client and reads its version, turns
+ * the capture helper's scanner events into NewsCorp messages, and starts on the welcome walkthrough.
  */
 using System;
 using System.Collections.Generic;

@@ -138,6 +138,14 @@ namespace companion_tests
         }
 
         [Fact]
+        public void AddingByAddressLooksTheScannerUp()
+        {
+            ToMyDevices();
+            Assert.Contains("S700 [B2C3D5]", Do("pick 0", "type 0 0005A1B2C3D5", "tap Add"));
+            Assert.Equal("S700-0002", Devices.GetDeviceFromDatabase("0005A1B2C3D5").SerialNumber);
+        }
+
+        [Fact]
         public void DeviceRecordIsParsedAndNamed()
         {
             var detail = ScannerProperties.ParseJsonToDeviceDetail(

@@ -111,7 +111,7 @@ namespace companion_start
                         var picker = (Picker)Input(chosen[0]);
                         Run(() => { picker.SelectedIndex = picker.Items.IndexOf(chosen[1]); });
                         break;
-                    case "back": Run(() => { if (!App.MainPage.SendBackButtonPressed()) Console.WriteLine("(the app would close)"); }); break;
+                    case "back": Run(Back); break;
                     case "answer": Run(() => Answer(arg)); break;
                     case "menu": return Menu(arg);
                     case "scanners": return string.Join("\n", SimulatedScanners.All.Select(s => $"{s.Name} {s.BluetoothAddress} {(s.Connected ? "connected" : "not connected")} battery {s.BatteryLevel}% resets {s.Resets}{string.Concat(s.Properties.Select(p => $" 0x{p.Key:x}={p.Value}"))}"));
@@ -155,6 +155,17 @@ namespace companion_start
             if (target.Act == null) target = targets.FirstOrDefault(t => t.Text.Contains(text, StringComparison.OrdinalIgnoreCase));
             if (target.Act == null) throw new ArgumentException("nothing to tap reads " + text);
             Run(target.Act);
+        }
+
+        /// <summary>The phone's back key: the page on top handles it, a modal page is closed, else the app would close.</summary>
+        void Back()
+        {
+            var modals = App.MainPage.Navigation.ModalStack;
+            if (modals.Count > 0)
+            {
+                if (!modals.Last().SendBackButtonPressed()) _ = App.MainPage.Navigation.PopModalAsync();
+            }
+            else if (!App.MainPage.SendBackButtonPressed()) Console.WriteLine("(the app would close)");
         }
 
         void Answer(string text)

@@ -23,11 +23,9 @@ namespace FormsPlatformStandIn
         static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         static Thread mainThread;
 
-        /// <summary>Makes the calling thread the main thread and installs the stand-in services.</summary>
+        /// <summary>Installs the stand-in services; the thread that runs the queue is the main thread.</summary>
         public static void Init()
         {
-            mainThread = Thread.CurrentThread;
-            SynchronizationContext.SetSynchronizationContext(new MainContext());
             Device.PlatformServices = new PlatformServices();
             Device.Info = new PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);

@@ -40,6 +40,13 @@ namespace companion_tests
             return Do("pick 0", "tap duraScan700", "pick 3", "tap NextButton", "tap FinishButton");
         }
 
+        /// <summary>Pairs the D750 and takes the connected dialog's Done to its details.</summary>
+        string PairedDetails()
+        {
+            PairD750();
+            return Do("tap Done");
+        }
+
         static SimulatedScanner Scanner => SimulatedScanners.Find(D750);
         static IDevicesService Devices => DependencyService.Resolve<IDevicesService>();
 
@@ -81,8 +88,8 @@ namespace companion_tests
         [Fact]
         public void DetailsShowTheRecordAndChangeTheScannersBeep()
         {
-            PairD750();
-            Do("tap Done", "back");
+            PairedDetails();
+            Do("back");
             var details = Do("pick 0");
             Assert.Contains("D750-0001", details);
             Assert.Contains("battery_75.png", details);
@@ -94,8 +101,7 @@ namespace companion_tests
         [Fact]
         public void ScannerLeavingAndComingBackShowsOnItsDetails()
         {
-            PairD750();
-            Do("tap Done");
+            PairedDetails();
             Assert.Contains("Disconnected", Do("disconnect D750"));
             Assert.Contains("Beep on scan", Do("connect D750"));
         }
@@ -103,8 +109,8 @@ namespace companion_tests
         [Fact]
         public void BasicModeWizardResetsTheScanner()
         {
-            PairD750();
-            Do("tap Done", "tap Basic mode", "tap NextButton");
+            PairedDetails();
+            Do("tap Basic mode", "tap NextButton");
             Assert.Equal(1, Scanner.Resets);
             Assert.Contains("My devices", Do("tap NextButton", "tap FinishButton"));
         }
@@ -112,8 +118,8 @@ namespace companion_tests
         [Fact]
         public void DeviceIssuesOffersTroubleshootingAndReplacement()
         {
-            PairD750();
-            var issues = Do("tap Done", "tap Having issues?");
+            PairedDetails();
+            var issues = Do("tap Having issues?");
             Assert.Contains("Device issues", issues);
             Assert.Contains("localhost:5080/troubleshooting", Do("tap Scanner troubleshooting"));
         }
@@ -121,8 +127,8 @@ namespace companion_tests
         [Fact]
         public void RemovingADeviceTakesItOffMyDevices()
         {
-            PairD750();
-            Do("tap Done", "tap Remove device");
+            PairedDetails();
+            Do("tap Remove device");
             Assert.Contains("My devices", Do("answer Yes"));
             Assert.Null(Devices.GetDeviceFromDatabase(D750));
         }

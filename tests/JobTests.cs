@@ -5,6 +5,7 @@ using companion_start;
 using companion_xamarin.Helpers;
 using companion_xamarin.Services;
 using ElriZo.Capture;
+using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Xunit;
 
@@ -71,6 +72,22 @@ namespace companion_tests
             Assert.Contains("AppSettingsView", Do("menu App settings"));
             Assert.Contains("Capture version: 1.0.0.0", Do("menu About"));
             Assert.Contains("Add new device", Do("menu My devices"));
+        }
+
+        [Fact]
+        public void UsageDataSwitchDecidesWhetherMenuTapsAreTracked()
+        {
+            ToMyDevices();
+            int TrackedAppsTaps()
+            {
+                Do("menu Apps");
+                lock (Analytics.Events) return Analytics.Events.Count(e => e.Name == "Apps clicked");
+            }
+            var before = TrackedAppsTaps();
+            Do("menu App settings", "toggle 0");
+            Assert.Equal(before + 1, TrackedAppsTaps());
+            Do("menu App settings", "toggle 0");
+            Assert.Equal(before + 1, TrackedAppsTaps());
         }
 
         [Fact]

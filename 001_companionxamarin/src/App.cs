@@ -28,6 +28,7 @@ namespace companion_xamarin
             if (DependencyService.Get<IXamarinEssentials>() == null)
                 DependencyService.Register<IXamarinEssentials, XamarinEssentials>();
             var essentials = DependencyService.Get<IXamarinEssentials>();
+            GlobalAppSettings.SupportLegacyScanningApps = essentials.PreferencesGet(GlobalConstants.SupportLegacyApps, "False") == bool.TrueString;
             DependencyService.RegisterSingleton<IDevicesService>(new DevicesService(new ScannerStorage(essentials, new MasterAccess(essentials))));
 
             MainPage = new NavigationPage(new WelcomePage()) { BarBackgroundColor = Color.FromHex(GlobalConstants.BarBackgroundColor) };

@@ -42,11 +42,13 @@ namespace companion_xamarin.Views {
 
             // bool.ToString stores the text "True" or "False", not a bool.
             DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet(GlobalConstants.AnonymousDataAgree, e.Value.ToString());
+            GlobalAppSettings.SendAnonDataEnabled = e.Value;
         }
 
         void OnKeepServiceToggled(object sender, ToggledEventArgs e) {
 
             DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet(GlobalConstants.SupportLegacyApps, e.Value.ToString());
+            GlobalAppSettings.SupportLegacyScanningApps = e.Value;
         }
 
         bool OsRequiresBdaddrEntry() {

@@ -33,6 +33,17 @@ namespace companion_tests
             return shown;
         }
 
+        /// <summary>Runs the command and gives what the phone printed meanwhile, such as the pages its browser opened.</summary>
+        string Printed(string command)
+        {
+            var shown = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(printed);
+            try { Do(command); }
+            finally { Console.SetOut(shown); }
+            return printed.ToString();
+        }
+
         string ToMyDevices() => Do("tap NextButton", "tap NextButton", "tap NextButton", "tap Not now");
 
         string PairD750()
@@ -113,6 +124,25 @@ namespace companion_tests
             Assert.Contains("[switch 1] on", details);
             Assert.Contains("[switch 1] off", Do("toggle 1"));
             Assert.Equal(2, (int)Scanner.Properties[CapturePropertyIds.DecodeAction]);
+        }
+
+        [Fact]
+        public void DetailsShowTheWebRecordOnFirstOpenAndOpenItsUpgrade()
+        {
+            var details = PairedDetails();
+            Assert.Contains("D750-0001", details);
+            Assert.Matches(@"Warranty status\s+\[text\] Expires on 06/30/2027\s+\[tap\] Buy extended care", details);
+            Assert.Matches(@"Warranty type\s+\[text\] Standard warranty", details);
+            Assert.Contains("[browser] http://localhost:5080/upgrade?serial=D750-0001", Printed("tap Upgrade available"));
+        }
+
+        [Fact]
+        public void AScannerOnACarePlanIsNotOfferedOne()
+        {
+            ToMyDevices();
+            var details = Do("pick 0", "type 0 0005A1B2C3D6", "tap Add", "pick 0");
+            Assert.Contains("SocketCare extended warranty", details);
+            Assert.DoesNotContain("Buy extended care", details);
         }
 
         [Fact]

@@ -510,9 +510,11 @@ namespace companion_xamarin.ViewModels
                 SelectedDevice.WarrantyStatus = device.WarrantyStatus;
                 SelectedDevice.WarrantyStatusText = device.WarrantyStatusText;
                 SelectedDevice.WarrantyType = device.WarrantyType;
+                SelectedDevice.IsUpgradeable = device.IsUpgradeable;
                 SelectedDevice.Connected = currentConnected;
                 SelectedDevice.BatteryLevel = currentBatteryLevel;
                 SelectedDevice.FriendlyName = currentFriendlyName;
+                OnPropertyChanged(nameof(SelectedDevice));
                 // The web record, not SelectedDevice, is what gets stored.
                 _devicesService.StoreDeviceInDatabase(device);
                 // Eligible only when the warranty text equals the in-warranty resource and the

@@ -42,8 +42,8 @@ namespace companion_xamarin.Services.Implementations
                 FriendlyName = ScannerProperties.GetQueriedFriendlyName(detail.Description, request.BluetoothAddress),
                 AssetSource = ScannerProperties.GetFinalScannerResourceId(detail.Description),
                 Type = ScannerProperties.GetShortScannerName(detail.Description),
-                WarrantyType = detail.WarrantyDescription ?? string.Empty,
-                WarrantyStatus = ScannerProperties.GetFinalWarrantyStatus(detail.WarrantyEndDate),
+                WarrantyStatus = detail.WarrantyDescription ?? string.Empty,
+                WarrantyType = ScannerProperties.GetFinalWarrantyStatus(detail.WarrantyEndDate),
                 WarrantyStatusText = inWarranty ? AppResources.in_warranty : AppResources.out_of_warranty,
                 Sku = string.Empty,
             };

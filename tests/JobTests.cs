@@ -102,6 +102,32 @@ namespace companion_tests
         }
 
         [Fact]
+        public void FeedbackOpensItsLinkOnlyWhenOnline()
+        {
+            ToMyDevices();
+            Assert.Contains("[browser] http://localhost:5080/feedback?version=2.0.0", Printed("menu Feedback"));
+            Environment.SetEnvironmentVariable("COMPANION_OFFLINE", "1");
+            try
+            {
+                Assert.DoesNotContain("[browser]", Printed("menu Feedback"));
+                Assert.Contains("There is no internet connection", Do("show"));
+            }
+            finally { Environment.SetEnvironmentVariable("COMPANION_OFFLINE", null); }
+        }
+
+        [Fact]
+        public void RevisionAnswerPicksThePairingWizard()
+        {
+            ToMyDevices();
+            Assert.Contains("Does the label on your scanner show this revision", Do("pick 0", "tap socketScan800", "pick 0"));
+            Do("tap No");
+            Assert.Contains("[pairing] natural pairing on", Printed("tap NextButton"));
+            Do("back", "tap Yes");
+            Assert.DoesNotContain("[pairing] natural pairing on", Printed("tap NextButton"));
+            Assert.Contains("Scanner D750 [C3D4] is connected", Do("tap FinishButton"));
+        }
+
+        [Fact]
         public void PairingAScannerAddsItAndOpensItsDetails()
         {
             Assert.Contains("Scanner D750 [C3D4] is connected", PairD750());

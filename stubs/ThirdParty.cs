@@ -2,7 +2,7 @@
  * STAND-INS for third-party packages that no registry serves: PanCardView (CardsView,
  * CarouselView, ItemSwipedEventArgs) and Microsoft.AppCenter (Analytics, Crashes). Called members
  * only. CardsView keeps its items and selected index and shows the selected item through its
- * ItemTemplate; Analytics and Crashes record what they get.
+ * ItemTemplate; Analytics and Crashes record what they get, and Analytics prints each event.
  */
 using System;
 using System.Collections;
@@ -87,6 +87,7 @@ namespace Microsoft.AppCenter.Analytics
         public static void TrackEvent(string name, IDictionary<string, string> properties = null)
         {
             lock (Events) Events.Add((name, properties));
+            Console.WriteLine("[analytics] " + name);
         }
     }
 }

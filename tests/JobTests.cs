@@ -1,9 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using companion_start;
 using companion_xamarin.Helpers;
 using companion_xamarin.Services;
+using companion_xamarin.Views.Controls;
 using ElriZo.Capture;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
@@ -128,6 +131,14 @@ namespace companion_tests
         }
 
         [Fact]
+        public void LeavingThePairingWizardBeforeItsBarcodeKeepsTheScreenBrightness()
+        {
+            ToMyDevices();
+            Do("pick 0", "tap duraScan700", "pick 3", "tap ExitButton");
+            Assert.Equal(0.5f, DependencyService.Resolve<IBrightnessService>().GetBrightness());
+        }
+
+        [Fact]
         public void PairingAScannerAddsItAndOpensItsDetails()
         {
             Assert.Contains("Scanner D750 [C3D4] is connected", PairD750());
@@ -153,6 +164,30 @@ namespace companion_tests
         }
 
         [Fact]
+        public void ReadingTheScannersSettingsWritesNothingBack()
+        {
+            PairedDetails();
+            Do("back");
+            Scanner.Properties[CapturePropertyIds.DecodeAction] = 5;
+            Assert.Contains("[switch 0] on", Do("pick 0"));
+            Assert.Equal(5, (int)Scanner.Properties[CapturePropertyIds.DecodeAction]);
+        }
+
+        [Fact]
+        public void DetailsOfflineKeepTheStoredRecordAndSaySo()
+        {
+            PairedDetails();
+            Do("back");
+            Environment.SetEnvironmentVariable("COMPANION_OFFLINE", "1");
+            try
+            {
+                Assert.Contains("D750-0001", Do("pick 0"));
+                Assert.Contains("An internet connection is needed to look up this scanner", Do("show"));
+            }
+            finally { Environment.SetEnvironmentVariable("COMPANION_OFFLINE", null); }
+        }
+
+        [Fact]
         public void DetailsShowTheWebRecordOnFirstOpenAndOpenItsUpgrade()
         {
             var details = PairedDetails();
@@ -175,6 +210,9 @@ namespace companion_tests
         public void ScannerLeavingAndComingBackShowsOnItsDetails()
         {
             PairedDetails();
+            Devices.StoreDeviceInDatabase(new companion_xamarin.Models.Device { BdAddr = "0005A1B2C3D5" });
+            Do("connect S700");
+            Assert.DoesNotContain("Disconnected", Do("disconnect S700"));
             Assert.Contains("Disconnected", Do("disconnect D750"));
             Assert.Contains("Beep on scan", Do("connect D750"));
         }
@@ -186,6 +224,18 @@ namespace companion_tests
             Do("tap Basic mode", "tap NextButton");
             Assert.Equal(1, Scanner.Resets);
             Assert.Contains("My devices", Do("tap NextButton", "tap FinishButton"));
+        }
+
+        [Fact]
+        public void FindMeAsksTheScannerUntilItsDialogIsLeft()
+        {
+            PairedDetails();
+            Do("tap Find scanner");
+            Assert.True(Scanner.Properties.ContainsKey(CapturePropertyIds.DataConfirmation));
+            Do("back");
+            Scanner.Properties.Remove(CapturePropertyIds.DataConfirmation);
+            Thread.Sleep(2000);
+            Assert.False(Scanner.Properties.ContainsKey(CapturePropertyIds.DataConfirmation));
         }
 
         [Fact]
@@ -232,6 +282,29 @@ namespace companion_tests
             Assert.True(detail.IsRegistered);
             Assert.Equal("S1", detail.SerialNumber);
             Assert.StartsWith("D750", ScannerProperties.GetFinalScannerModelName("ElriZo D750, x"));
+        }
+
+        [Fact]
+        public void StoredRecordsReadBackWithTheirIdAndStateInAnyCase()
+        {
+            var essentials = DependencyService.Resolve<IXamarinEssentials>();
+            var storage = new ScannerStorage(essentials, new MasterAccess(essentials));
+            storage.Create(new companion_xamarin.Models.Device { BdAddr = "0005a1b2c3d7", Id = 7, SerialNumber = "S1" });
+            essentials.PreferencesSet("0005A1B2C3D7.Connected", true);
+            Assert.Equal(7, storage.Get("0005A1B2C3D7").Id);
+            Assert.Equal("S1", storage.Get("0005a1b2c3d7").SerialNumber);
+            Assert.True(storage.GetConnectionState("0005a1b2c3d7"));
+        }
+
+        [Fact]
+        public void GridLaysItemsOutOnceItKnowsItsColumns()
+        {
+            var grid = new GridView { ItemTemplate = new DataTemplate(typeof(Label)) };
+            Assert.True(Task.Run(() => grid.ItemsSource = new[] { "a", "b", "c", "d" }).Wait(5000));
+            grid.MaxColumns = 3;
+            Assert.Equal(3, grid.ColumnDefinitions.Count);
+            Assert.Equal(2, grid.RowDefinitions.Count);
+            Assert.Equal(1, Grid.GetRow(grid.Children[3]));
         }
     }
 }

@@ -2,7 +2,7 @@
  * Stand-in for the devices web service, on http://localhost:5080/ as AppResources names it. It
  * answers GET /device/{address} with the registration record kept for that address in
  * devices.json, and GET /upgradability/{serial} with whether that serial is listed as upgradable.
- * Anything else is 404.
+ * Anything else is 404. With COMPANION_OFFLINE=1 it drops each connection unanswered.
  */
 using System;
 using System.IO;
@@ -35,6 +35,8 @@ namespace PhoneStandIn
                 HttpListenerContext context;
                 try { context = await listener.GetContextAsync(); }
                 catch (Exception) { return; }
+                // A phone without a network does not reach the service: the connection drops.
+                if (Environment.GetEnvironmentVariable("COMPANION_OFFLINE") == "1") { context.Response.Abort(); continue; }
                 var (status, body) = Answer(context.Request.Url.AbsolutePath);
                 var bytes = Encoding.UTF8.GetBytes(body);
                 context.Response.StatusCode = status;

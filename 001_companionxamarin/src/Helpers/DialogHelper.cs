@@ -405,7 +405,8 @@ namespace companion_xamarin.Helpers
 
         /// <summary>
         /// Builds the find-me screen and starts a timer that repeats the find-me request every 1500
-        /// ms from the moment the dialog is built.
+        /// ms from the moment the dialog is built until its page disappears, and again whenever the
+        /// page appears.
         /// </summary>
         public static StackLayout GenerateFindMeDialog()
         {
@@ -426,8 +427,8 @@ namespace companion_xamarin.Helpers
             };
             okButton.Clicked += async (object sender, EventArgs e) =>
             {
-                // The timer is stopped here in the OK handler; within this class nothing else
-                // stops it.
+                // The timer is stopped here in the OK handler, and when the page disappears by
+                // any other way, such as the back button.
                 FindMeTimer.Stop();
                 await Navigation.PopAsync();
             };
@@ -450,6 +451,15 @@ namespace companion_xamarin.Helpers
                 }
             };
             findMeStack.Children.Add(okButton);
+            // The dialog page holds the stack in its frame, so the page is two parents up.
+            findMeStack.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Element.Parent) && findMeStack.Parent?.Parent is Page page)
+                {
+                    page.Appearing += (s, a) => FindMeTimer.Start();
+                    page.Disappearing += (s, a) => FindMeTimer.Stop();
+                }
+            };
 
             return findMeStack;
         }

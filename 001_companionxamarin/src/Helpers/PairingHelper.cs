@@ -25,12 +25,13 @@ namespace companion_xamarin.Helpers
     public static class PairingHelper
     {
         /// <summary>
-        /// Starts at 0 and holds the level read by the most recent DeviceBrightnessHigher, and
-        /// every Lower method writes this value back. A second Higher before a Lower would read the
+        /// Holds the level read by the most recent DeviceBrightnessHigher until a Lower method
+        /// writes it back; it is null before any raise and after a restore, and a Lower method
+        /// then leaves the brightness as it is. A second Higher before a Lower would read the
         /// already raised 0.9 and lose the original level. For example, 0.4 is raised to 0.9, then
         /// 0.9 is saved, so the restore gives 0.9.
         /// </summary>
-        private static float previousBrightness = new float();
+        private static float? previousBrightness;
         /// <summary>
         /// Set true when the PDF viewer is pushed, so repeated taps on the tap-here text open only
         /// one modal. Nothing in this class sets it back to false; it is public, so other code can.
@@ -133,9 +134,8 @@ namespace companion_xamarin.Helpers
                 .AddOnDisappearing(() => DeviceBrightnessLower())
                 .AddExitButton(true, async () =>
                 {
-                    // Restores brightness first. ExitRoutine then writes the same saved value
-                    // again and turns Bluetooth on; previousBrightness does not change between the
-                    // two calls.
+                    // Restores brightness first. ExitRoutine then finds nothing saved, leaves the
+                    // brightness as it is and turns Bluetooth on.
                     DeviceBrightnessLower();
                     await ExitRoutine(context.Navigation);
                 })
@@ -269,8 +269,8 @@ namespace companion_xamarin.Helpers
                 .AddOnDisappearing(() => DeviceBrightnessLowerBtOn())
                 .AddExitButton(true, async () =>
                 {
-                    // Performs the same restore as ExitRoutine; the second call writes the same
-                    // saved brightness and asks for Bluetooth on again.
+                    // Performs the same restore as ExitRoutine; the second call finds nothing
+                    // saved and only asks for Bluetooth on again.
                     DeviceBrightnessLowerBtOn();
                     await ExitRoutine(context.Navigation);
                 })
@@ -394,8 +394,8 @@ namespace companion_xamarin.Helpers
         private static async Task ExitRoutine(INavigation navigation)
         {
             // Turns natural pairing off (Android only), then restores brightness from
-            // previousBrightness and turns Bluetooth on, whatever page the exit came from. A null
-            // navigation skips only the pop.
+            // previousBrightness if a raise saved one, and turns Bluetooth on, whatever page the
+            // exit came from. A null navigation skips only the pop.
             TurnOffNaturalPairing();
             DeviceBrightnessLowerBtOn();
 
@@ -512,16 +512,20 @@ namespace companion_xamarin.Helpers
 
         private static void DeviceBrightnessLower()
         {
-            // Writes back previousBrightness without reading the current level, so it depends on a
-            // Higher call having saved it first.
-            DependencyService.Get<IBrightnessService>().SetBrightness(previousBrightness);
+            // Writes back previousBrightness without reading the current level, and only when a
+            // Higher call saved it; the saved level is then dropped.
+            if (previousBrightness.HasValue)
+                DependencyService.Get<IBrightnessService>().SetBrightness(previousBrightness.Value);
+            previousBrightness = null;
         }
 
         private static void DeviceBrightnessLowerBtOn()
         {
             // Counterpart of the BtOff raise methods: restores the saved brightness, then turns
             // Bluetooth on. It leaves natural pairing unchanged.
-            DependencyService.Get<IBrightnessService>().SetBrightness(previousBrightness);
+            if (previousBrightness.HasValue)
+                DependencyService.Get<IBrightnessService>().SetBrightness(previousBrightness.Value);
+            previousBrightness = null;
             BTHelper.TurnBluetoothOn();
         }
     }

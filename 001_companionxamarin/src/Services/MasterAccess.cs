@@ -52,17 +52,18 @@ namespace companion_xamarin.Services
       // Returns specified device, or throws exception if bluetoothAddress is null...
       public Device ReadInstance(string bluetoothAddress)
       {
-         // Keys are built from the address exactly as passed, while WriteInstance stores them
-         // under the upper-cased form, so callers must pass the upper-case address. An address
+         // Keys are built from the upper-cased address, as WriteInstance stores them. An address
          // with no stored fields yields a Device of defaults (empty strings, false, DateTime(0))
          // rather than null.
          if (bluetoothAddress != null)
          {
+            bluetoothAddress = bluetoothAddress.ToUpper();
             // Battery level is not persisted, so every device read here reports 50.
             int batteryLevel = 50;
 
             var device = new Device
-            { BdAddr = _essentials.PreferencesGet(bluetoothAddress + ".BdAddr", string.Empty),
+            { Id = _essentials.PreferencesGet(bluetoothAddress + ".Id", 0),
+              BdAddr = _essentials.PreferencesGet(bluetoothAddress + ".BdAddr", string.Empty),
               SerialNumber = _essentials.PreferencesGet(bluetoothAddress + ".SerialNumber", string.Empty),
               Name = _essentials.PreferencesGet(bluetoothAddress + ".ProductName", string.Empty),
               FriendlyName = _essentials.PreferencesGet(bluetoothAddress + ".FriendlyName", string.Empty),
@@ -172,6 +173,7 @@ namespace companion_xamarin.Services
             _essentials.PreferencesRemove(strBtAddr + ".IsUpgradeable");
             _essentials.PreferencesRemove(strBtAddr + ".Sku");
             _essentials.PreferencesRemove(strBtAddr + ".LastConnected");
+            _essentials.PreferencesRemove(strBtAddr + ".Connected");
 
             return true;
          }

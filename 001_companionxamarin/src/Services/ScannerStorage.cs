@@ -38,9 +38,9 @@ namespace companion_xamarin.Services
 
       public bool GetConnectionState(string bAddr)
       {
-         // The list check upper-cases the address but the Connected key uses it as passed, so the
-         // address must be given in upper case for a set flag to be found.
-         return _masterAccess.FindInstance(bAddr) && _essentials.PreferencesGet(bAddr + ".Connected", false);
+         // Both the list check and the Connected key use the upper-cased address, as the fields
+         // are stored.
+         return _masterAccess.FindInstance(bAddr) && _essentials.PreferencesGet(bAddr.ToUpper() + ".Connected", false);
       }
 
       public List<Device> GetAll()

@@ -96,8 +96,7 @@ namespace companion_xamarin.ViewModels
                 
             ReConfigureAppModeCommand = new Command(
                 async () => { await NavigateReconfigureAppModeAsync(); });
-            // Both start false so that a true value read from the scanner counts as a change and
-            // passes the setters' inequality check.
+            // Both start false until the scanner's own settings are read.
             _beep = false;
             _vibrate = false;
             // Only a connected scanner is asked for its decode action; otherwise the toggles stay
@@ -342,13 +341,14 @@ namespace companion_xamarin.ViewModels
 
                 if (result.IsSuccessful())
                 {
-                    // Assigning through the setters on the main thread means a value that differs
-                    // from the stored field is also written back to the scanner. The page is
-                    // notified once that write completes.
+                    // The fields take the values read, on the main thread, and the page is
+                    // notified; nothing is written back to the scanner.
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                     {
-                        IsBeepOn = result.Beep;
-                        IsVibrateOn = result.Rumble;
+                        _beep = result.Beep;
+                        _vibrate = result.Rumble;
+                        OnPropertyChanged("IsBeepOn");
+                        OnPropertyChanged("IsVibrateOn");
                     });
                 }
             }
@@ -380,15 +380,15 @@ namespace companion_xamarin.ViewModels
 
         private void OnDeviceRemoved(string d, string BluetoothAddress)
         {
-            // Clears the connection flag on the stored copy and, if set, on the shown device;
-            // battery level and toggles are left as they were.
+            // Clears the connection flag on the stored copy and, when the address is the shown
+            // device's, on the shown device; battery level and toggles are left as they were.
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
                 var device = _devicesService.GetDeviceFromDatabase(BluetoothAddress);
                 if (device != null)
                 {
                     device.Connected = false;
-                    if (SelectedDevice.Connected)
+                    if (SelectedDevice.BdAddr == BluetoothAddress && SelectedDevice.Connected)
                     {
                         SelectedDevice.Connected = false;
                     }
@@ -461,27 +461,38 @@ namespace companion_xamarin.ViewModels
                 SelectedDevice.FriendlyName = friendlyname;
                 SelectedDevice.Guid = guid;
             }
-            // Web data is requested by Bluetooth address, and its serial number and SKU then feed
-            // the upgradability query, so the two calls must run in this order.
-            Device newDevice = await _devicesService.GetDeviceWebResourceAsync(new GetDeviceRequest
+            try
             {
-                BluetoothAddress = _selectedDevice.BdAddr
-            });
+                // Web data is requested by Bluetooth address, and its serial number and SKU then feed
+                // the upgradability query, so the two calls must run in this order.
+                Device newDevice = await _devicesService.GetDeviceWebResourceAsync(new GetDeviceRequest
+                {
+                    BluetoothAddress = _selectedDevice.BdAddr
+                });
 
-            UpgradabilityResponse response = await _devicesService.GetDeviceUpgradabilityStatusAsync(new GetDeviceUpgradability
+                UpgradabilityResponse response = await _devicesService.GetDeviceUpgradabilityStatusAsync(new GetDeviceUpgradability
+                {
+                    SerialNumber = newDevice.SerialNumber,
+                    Sku =  newDevice.Sku
+                });
+
+                newDevice.IsUpgradeable = response.UpgradeEligible;
+                // Copies the local last-connected time onto the web result, so
+                // UpdateCurrentDeviceDetails writes it back unchanged instead of taking the web value.
+                newDevice.LastConnected = SelectedDevice.LastConnected;
+                UpdateCurrentDeviceDetails(newDevice);
+                // Broadcasts the merged web record so other listeners can refresh; the shown device is
+                // already updated by then.
+                new DeviceUpdated { Device = newDevice }.Post(this);
+            }
+            catch (Exception e)
             {
-                SerialNumber = newDevice.SerialNumber,
-                Sku =  newDevice.Sku
-            });
-
-            newDevice.IsUpgradeable = response.UpgradeEligible;
-            // Copies the local last-connected time onto the web result, so
-            // UpdateCurrentDeviceDetails writes it back unchanged instead of taking the web value.
-            newDevice.LastConnected = SelectedDevice.LastConnected;
-            UpdateCurrentDeviceDetails(newDevice);
-            // Broadcasts the merged web record so other listeners can refresh; the shown device is
-            // already updated by then.
-            new DeviceUpdated { Device = newDevice }.Post(this);
+                // A lookup that fails or finds no record, e.g. offline, leaves the stored details
+                // shown and tells the user so.
+                App.DebugPrint(e.Message, "COMPANION2");
+                await Application.Current.MainPage.DisplayAlert(Resources.AppResources.warning_message,
+                    Resources.AppResources.internet_connection_dialog_text, Resources.AppResources.ok_message);
+            }
         }
 
         /// <summary>

@@ -240,13 +240,12 @@ namespace companion_xamarin.ViewModels
                     BluetoothAddress = EntryTextLabel, CancellationToken = tokenSource.Token
                 });
 
-                // A null result leaves the navigation stack as it is. When a device is returned,
-                // the stack goes back to root before the DeviceManuallyAdded message is posted
-                // with this view model as sender.
+                // The stack goes back to root, which removes the waiting dialog, whatever the
+                // result. When a device is returned, the DeviceManuallyAdded message is then
+                // posted with this view model as sender.
+                await navigation.PopToRootAsync();
                 if (device != null)
                 {
-                    await navigation.PopToRootAsync();
-
                     new DeviceManuallyAdded {Device = device}.Post(this);
                 }
             }

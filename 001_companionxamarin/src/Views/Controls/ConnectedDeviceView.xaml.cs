@@ -51,10 +51,11 @@ namespace companion_xamarin.Views.Controls
             paint.StrokeWidth = 5;
 
             // Sizes come from surface pixels with integer halving: a surface 300 pixels wide gives
-            // radius 140 and a device image of about 77.8 on each side.
+            // radius 140 and a device image of about 77.8 pixels on each side, which is turned
+            // into units by the canvas's pixels per unit (about 25.9 units on a 3x screen).
             int radius = (info.Width / 2) - 10;
 
-            var deviceSize = radius / 1.8;
+            var deviceSize = radius / 1.8 * circleCanvasView.Width / info.Width;
 
             DeviceImage.HeightRequest = DeviceImage.WidthRequest = deviceSize;
 

@@ -1,9 +1,10 @@
 /*
  * Arranges a bound list of items in a grid with MaxColumns columns, filling each row from left to
- * right. The constructor adds the column definitions. Assigning ItemsSource runs
- * OnItemsSourceChanged, which clears the rows and children, adds as many rows as the item count
- * needs, and places a view from CreateChildView in each cell. MaxColumns and ItemTemplate are read
- * only at those two moments, so changing them later does not rebuild the grid.
+ * right. Setting MaxColumns adds the column definitions and lays the items out again. Assigning
+ * ItemsSource runs OnItemsSourceChanged, which clears the rows and children, adds as many rows as
+ * the item count needs, and places a view from CreateChildView in each cell; while MaxColumns is
+ * 0 it places none. ItemTemplate is read only at those moments, so changing it later does not
+ * rebuild the grid.
  */
 using System;
 using System.Collections;
@@ -21,7 +22,7 @@ namespace companion_xamarin.Views.Controls
             InitializeComponent();
 
             // Uses whatever MaxColumns holds while the constructor runs, which is before any value
-            // from markup or a binding is assigned.
+            // from markup or a binding is assigned; OnMaxColumnsChanged adds them for a later value.
             for (int i = 0; i < MaxColumns; i++) {
                 this.ColumnDefinitions.Add(new ColumnDefinition());
             }
@@ -44,7 +45,8 @@ namespace companion_xamarin.Views.Controls
            BindableProperty.Create(nameof(MaxColumns),
                typeof(int),
                typeof(GridView),
-               null
+               null,
+               propertyChanged: OnMaxColumnsChanged
            );
 
         public static readonly BindableProperty MaxRowsProperty =
@@ -159,10 +161,10 @@ namespace companion_xamarin.Views.Controls
             items.Children?.Clear();
 
             // Work out how many rows we need to atleast have
-            IList list = enumerator as IList;
+            IList list = items.MaxColumns > 0 ? enumerator as IList : null;
             // The row count is the item count divided by the column count, rounded up. For
-            // example, 7 items over 3 columns give 2.33, so 3 rows. A source that is not an IList
-            // gets no rows and no children.
+            // example, 7 items over 3 columns give 2.33, so 3 rows. A source that is not an IList,
+            // or a grid with no columns yet, gets no rows and no children.
             double requiredRows = list == null ? 0 : Math.Ceiling((float)(list.Count / (float)items.MaxColumns));
 
             if (list != null)
@@ -192,6 +194,19 @@ namespace companion_xamarin.Views.Controls
                     items.Children?.Add(child, c, r);
                 }
             }
+        }
+
+        static void OnMaxColumnsChanged(BindableObject bindable, object oldVal, object newVal)
+        {
+            var items = (GridView)bindable;
+
+            items.ColumnDefinitions.Clear();
+            for (int i = 0; i < items.MaxColumns; i++)
+            {
+                items.ColumnDefinitions.Add(new ColumnDefinition());
+            }
+
+            OnItemsSourceChanged(items, null, items.ItemsSource);
         }
 
         View CreateChildView(object item)

@@ -306,5 +306,11 @@ namespace companion_tests
             Assert.Equal(2, grid.RowDefinitions.Count);
             Assert.Equal(1, Grid.GetRow(grid.Children[3]));
         }
+
+        [Fact]
+        public void CaptureServiceReadsItsDeviceInfo()
+        {
+            Assert.Null(Record.Exception(() => new CaptureService().DeviceInfo));
+        }
     }
 }

@@ -455,7 +455,7 @@ namespace ElriZo.Capture
         internal bool _usingWebsocket = true;
         public ICapture captureCore;
         /// <summary>
-        /// Never assigned in this class, so DeviceInfo dereferences a null field.
+        /// The device instance made on the core in the constructor, whose info DeviceInfo reads.
         /// </summary>
         private ICaptureDevice captureDevice;
 
@@ -465,6 +465,7 @@ namespace ElriZo.Capture
             // service alive.
             captureCore = SktClassFactory.createCaptureInstance();
             captureCore.CaptureEvent += CaptureCore_CaptureEvent;
+            captureDevice = SktClassFactory.createDeviceInstance(captureCore);
         }
 
         private void CaptureCore_CaptureEvent(object sender, ICapture.CaptureEventArgs e)

@@ -160,7 +160,8 @@ namespace companion_xamarin.Droid
 
 		/// <summary>
 		/// Only grantResults[0] is checked for the location and storage codes, so those requests
-		/// must ask for exactly one permission. An empty array throws here.
+		/// must ask for exactly one permission. An empty array, from an interrupted request, counts
+		/// as denied.
 		/// </summary>
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
 		{
@@ -168,7 +169,7 @@ namespace companion_xamarin.Droid
 
 			if (requestCode == REQUEST_LOCATION)
 			{
-				if (grantResults[0] == Permission.Granted)
+				if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
 				{
 					StartDiscovery();
 				}
@@ -179,7 +180,7 @@ namespace companion_xamarin.Droid
 			}
 			else if (requestCode == REQUEST_STORAGE)
 			{
-				if (grantResults[0] == Permission.Granted)
+				if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
 				{
 					ShowPermissionGranted(AppResources.tap_share_again);
 				}
@@ -606,7 +607,8 @@ namespace companion_xamarin.Droid
 		public void StartBluetoothWatchdog()
 		{
 			// The watchdog is a one-shot 5 s timer. If the adapter has not reported On by then,
-			// the failure dialog is shown.
+			// the failure dialog is shown. A watchdog already running is stopped and replaced.
+			BluetoothStateChangeWatchdog?.Stop();
 			BluetoothStateChangeWatchdog = new System.Timers.Timer();
 			BluetoothStateChangeWatchdog.Interval = 5000;
 			BluetoothStateChangeWatchdog.AutoReset = false;

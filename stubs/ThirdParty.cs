@@ -65,14 +65,14 @@ namespace PanCardView
 
         public event CardsViewItemSwipedEventHandler ItemSwiped;
 
-        /// <summary>What a user's swipe does: raise ItemSwiped, then move the selected index.</summary>
+        /// <summary>What a user's swipe does: move the selected index, then raise ItemSwiped.</summary>
         public void Swipe(ItemSwipeDirection direction)
         {
             var next = SelectedIndex + (direction == ItemSwipeDirection.Left ? 1 : -1);
             var items = Items();
             if (next < 0 || next >= items.Count) return;
-            ItemSwiped?.Invoke(this, new ItemSwipedEventArgs(direction, next, items[next]));
             SelectedIndex = next;
+            ItemSwiped?.Invoke(this, new ItemSwipedEventArgs(direction, next, items[next]));
         }
     }
 

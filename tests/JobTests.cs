@@ -6,9 +6,13 @@ using System.Threading.Tasks;
 using companion_start;
 using companion_xamarin.Helpers;
 using companion_xamarin.Services;
+using companion_xamarin.Views;
 using companion_xamarin.Views.Controls;
 using ElriZo.Capture;
 using Microsoft.AppCenter.Analytics;
+using PanCardView;
+using PanCardView.Enums;
+using wizard_xamarin.Models.Pages;
 using Xamarin.Forms;
 using Xunit;
 
@@ -305,6 +309,16 @@ namespace companion_tests
             Assert.Equal(3, grid.ColumnDefinitions.Count);
             Assert.Equal(2, grid.RowDefinitions.Count);
             Assert.Equal(1, Grid.GetRow(grid.Children[3]));
+        }
+
+        [Fact]
+        public void ASwipeForwardIsValidatedAsTheNextButtonIs()
+        {
+            var page = new DevicePairing(WizardType.RegularIOS);
+            var cards = (CardsView)((Grid)((ContentView)page.Content).Content).Children[0];
+            cards.Swipe(ItemSwipeDirection.Left);
+            Assert.Equal(0, cards.SelectedIndex);
+            Assert.Equal(0, ((CarouselViewHelper)page.BindingContext).CurrentIndex);
         }
 
         [Fact]

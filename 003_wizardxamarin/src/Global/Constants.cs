@@ -83,9 +83,10 @@ namespace wizard_xamarin.Global
         // Font Constants
         public static readonly double TextFontSize = 17;
         /// <summary>
-        /// Default FontFamily for WText, used together with TextFontSize and TextFontAtts.
+        /// Default FontFamily for WText, used together with TextFontSize and TextFontAtts; the
+        /// default font's family is none, so the platform's own font is used.
         /// </summary>
-        public static readonly string TextFontFam = Font.Default.ToString();
+        public static readonly string TextFontFam = Font.Default.FontFamily;
         public static readonly FontAttributes TextFontAtts = FontAttributes.None;
 
         // TextAlignment

@@ -1,7 +1,7 @@
 /*
  * Describes one button and turns it into a new Xamarin.Forms Button on each Build call, applying
- * the shared primary or default Style first and then this object's size, text, margin and click
- * handler.
+ * the shared primary or default Style first and then this object's size, text, margin, background
+ * color and click handler.
  */
 using System;
 using Xamarin.Forms;
@@ -71,6 +71,11 @@ namespace wizard_xamarin.Models.Elements
             view.WidthRequest = Width != 0 ? Width : view.WidthRequest;
             view.Text = Text;
             view.Margin = Margins;
+            // A background color other than the default overrides the style's fill.
+            if (BackgroundColor != Constants.ButtonBackColor)
+            {
+                view.BackgroundColor = BackgroundColor;
+            }
 
             // Handler's current delegate is read once here, so assigning Handler after Build does
             // not reach buttons already built; a null Handler subscribes nothing.

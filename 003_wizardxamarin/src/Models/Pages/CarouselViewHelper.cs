@@ -3,8 +3,8 @@
  * caller sets the page with AddContentPage and the finish action with SetFinishRoutine, then calls
  * InitCarouselItems, which has the exit button and navigation bar built and hooks size, appearing
  * and swipe events. Back and next buttons run ChangePageCommand, and user swipes raise ItemSwiped;
- * both paths move CurrentIndex by one, run the page routines and restyle the back button, exit
- * button and dots. Views are located by fixed child positions in the page grid, so layout order is
+ * both paths check the page's validation before moving forward, move CurrentIndex by one, run the
+ * page routines and restyle the back button, exit button and dots. Views are located by fixed child positions in the page grid, so layout order is
  * state shared with the navigation bar builder.
  */
 using System;
@@ -223,13 +223,26 @@ namespace wizard_xamarin.Models.Pages
         }
 
         /// <summary>
-        /// A Left swipe moves to the next page and any other direction to the previous one. The
-        /// current page's DisappearingRoutine runs first, then the neighbour's AppearingRoutine,
-        /// then CurrentIndex moves. For example, at index 1 of 4 items, a left swipe runs page 1
-        /// disappearing and page 2 appearing, then sets CurrentIndex to 2.
+        /// A Left swipe moves to the next page and any other direction to the previous one. A Left
+        /// swipe first applies the forward-change rule of OnPageChanged: when the current page's
+        /// ValidationRoutine fails, the card goes back, the page's AlertMessage is shown if present
+        /// and nothing else runs. Otherwise the current page's DisappearingRoutine runs first,
+        /// then the neighbour's AppearingRoutine, then CurrentIndex moves. For example, at index 1
+        /// of 4 items, a left swipe runs page 1 disappearing and page 2 appearing, then sets
+        /// CurrentIndex to 2.
         /// </summary>
         private void ItemSwiped(CardsView view, ItemSwipedEventArgs args)
         {
+            if (args.Direction == ItemSwipeDirection.Left && CarouselPages[CurrentIndex].ValidationRoutine != null && !CarouselPages[CurrentIndex].ValidationRoutine())
+            {
+                carouselView.SelectedIndex = CurrentIndex;
+                if (CarouselPages[CurrentIndex].AlertMessage != null)
+                {
+                    MainPage.DisplayAlert(CarouselPages[CurrentIndex].AlertMessage.Title, CarouselPages[CurrentIndex].AlertMessage.Message, CarouselPages[CurrentIndex].AlertMessage.Cancel);
+                }
+                return;
+            }
+
             // Disappearing Current Page.
             CarouselPages[CurrentIndex].DisappearingRoutine?.Invoke();
 

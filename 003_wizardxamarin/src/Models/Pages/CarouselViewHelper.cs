@@ -4,8 +4,9 @@
  * InitCarouselItems, which has the exit button and navigation bar built and hooks size, appearing
  * and swipe events. Back and next buttons run ChangePageCommand, and user swipes raise ItemSwiped;
  * both paths check the page's validation before moving forward, move CurrentIndex by one, run the
- * page routines and restyle the back button, exit button and dots. Views are located by fixed child positions in the page grid, so layout order is
- * state shared with the navigation bar builder.
+ * page routines and restyle the back button, exit button and dots. Views are located by fixed
+ * child positions in the page grid, so layout order is state shared with the navigation bar
+ * builder.
  */
 using System;
 using System.Collections.Generic;

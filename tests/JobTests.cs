@@ -51,6 +51,14 @@ namespace companion_tests
             return printed.ToString();
         }
 
+        /// <summary>Runs the checks with the phone offline, and brings it back online after.</summary>
+        static void Offline(Action checks)
+        {
+            Environment.SetEnvironmentVariable("COMPANION_OFFLINE", "1");
+            try { checks(); }
+            finally { Environment.SetEnvironmentVariable("COMPANION_OFFLINE", null); }
+        }
+
         string ToMyDevices() => Do("tap NextButton", "tap NextButton", "tap NextButton", "tap Not now");
 
         string PairD750()
@@ -113,13 +121,11 @@ namespace companion_tests
         {
             ToMyDevices();
             Assert.Contains("[browser] http://localhost:5080/feedback?version=2.0.0", Printed("menu Feedback"));
-            Environment.SetEnvironmentVariable("COMPANION_OFFLINE", "1");
-            try
+            Offline(() =>
             {
                 Assert.DoesNotContain("[browser]", Printed("menu Feedback"));
                 Assert.Contains("There is no internet connection", Do("show"));
-            }
-            finally { Environment.SetEnvironmentVariable("COMPANION_OFFLINE", null); }
+            });
         }
 
         [Fact]
@@ -182,13 +188,11 @@ namespace companion_tests
         {
             PairedDetails();
             Do("back");
-            Environment.SetEnvironmentVariable("COMPANION_OFFLINE", "1");
-            try
+            Offline(() =>
             {
                 Assert.Contains("D750-0001", Do("pick 0"));
                 Assert.Contains("An internet connection is needed to look up this scanner", Do("show"));
-            }
-            finally { Environment.SetEnvironmentVariable("COMPANION_OFFLINE", null); }
+            });
         }
 
         [Fact]

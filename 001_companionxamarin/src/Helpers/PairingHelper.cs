@@ -523,9 +523,7 @@ namespace companion_xamarin.Helpers
         {
             // Counterpart of the BtOff raise methods: restores the saved brightness, then turns
             // Bluetooth on. It leaves natural pairing unchanged.
-            if (previousBrightness.HasValue)
-                DependencyService.Get<IBrightnessService>().SetBrightness(previousBrightness.Value);
-            previousBrightness = null;
+            DeviceBrightnessLower();
             BTHelper.TurnBluetoothOn();
         }
     }

@@ -23,16 +23,16 @@ namespace companion_xamarin.Helpers
 
         public async static System.Threading.Tasks.Task DoFindScannerAsync()
         {
-            int SP1 = 1;
-            int SP2 = 1;
-            int SP3 = 1;
+            int led = 1;
+            int beep = 1;
+            int rumble = 1;
 
             // With an empty device list nothing is sent; otherwise only the first device in the
             // list gets the request.
             if (App.captureHelper.GetDevicesList().Count > 0)
             {
 
-                var res = await App.captureHelper.GetDevicesList()[0].SetDataConfirmationAsync(SP1, SP2, SP3);
+                var res = await App.captureHelper.GetDevicesList()[0].SetDataConfirmationAsync(led, beep, rumble);
                 res.IsSuccessful();
             }
         }

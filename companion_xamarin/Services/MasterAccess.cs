@@ -34,12 +34,11 @@ namespace companion_xamarin.Services
       }
 
       /// <summary>
-      /// Despite the name, this returns nothing and clears the Connected flag of every listed
-      /// address whose flag is set, leaving flags that are already false unwritten. The list ends
-      /// with ';', so the split also yields an empty last token and the key ".Connected" alone is
-      /// checked.
+      /// Clears the Connected flag of every listed address whose flag is set, leaving flags that
+      /// are already false unwritten. The list ends with ';', so the split also yields an empty
+      /// last token and the key ".Connected" alone is checked.
       /// </summary>
-      public void FindConnectedDevice()
+      public void ClearConnectedFlags()
       {
          var masterListString = _essentials.PreferencesGet(MASTER_LIST, string.Empty);
 

@@ -269,7 +269,6 @@ namespace companion_xamarin.ViewModels
                 DevicesMargin = new Thickness(70, 20, 70, 0);
                 HeaderMargin = new Thickness(70, 20, 70, 0);
                 ConnectedBarBottomMargin = new Thickness(0, 10, 0, 0);
-                ConnectedBarBottomMargin = new Thickness(0, 10, 0, 0);
                 DevicePlaceHolderWidth = 150;
                 TopSectionHeight = 250;
                 PlaceHolderColumnWidth = 100;
@@ -354,7 +353,7 @@ namespace companion_xamarin.ViewModels
             }
         }
 
-        private void OnDeviceArrived(string d, int BatteryLevel, string BluetoothAddress, string Guid)
+        private void OnDeviceArrived(string deviceName, int BatteryLevel, string BluetoothAddress, string Guid)
         {
             // All handling runs on the main thread because it changes bound properties.
             Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
@@ -378,7 +377,7 @@ namespace companion_xamarin.ViewModels
             });
         }
 
-        private void OnDeviceRemoved(string d, string BluetoothAddress)
+        private void OnDeviceRemoved(string deviceName, string BluetoothAddress)
         {
             // Clears the connection flag on the stored copy and, when the address is the shown
             // device's, on the shown device; battery level and toggles are left as they were.

@@ -35,11 +35,11 @@ namespace companion_xamarin.Views
         {
             // The cast only works if every list item is a BonusAppItem, and new Uri needs its URL
             // to be absolute.
-            var translatedItem = (BonusAppItem)e.Item;
+            var tappedItem = (BonusAppItem)e.Item;
 
             if (_essentials.IsConnectedToInternet())
             {
-                _essentials.OpenAsync(new Uri(translatedItem.URL));
+                _essentials.OpenAsync(new Uri(tappedItem.URL));
             }
             else
             {

@@ -150,38 +150,37 @@ namespace companion_xamarin.Views.Controls
 
         static void OnItemsSourceChanged(BindableObject bindable, object oldVal, object newVal)
         {
-            var items = (GridView)bindable;
-            var index = 0;
+            var grid = (GridView)bindable;
 
             // Get the items pass in
-            var enumerator = newVal as IEnumerable;
+            var source = newVal as IEnumerable;
 
             // Clear the spot for them
-            items.RowDefinitions?.Clear();
-            items.Children?.Clear();
+            grid.RowDefinitions?.Clear();
+            grid.Children?.Clear();
 
             // Work out how many rows we need to atleast have
-            IList list = items.MaxColumns > 0 ? enumerator as IList : null;
+            IList list = grid.MaxColumns > 0 ? source as IList : null;
             // The row count is the item count divided by the column count, rounded up. For
             // example, 7 items over 3 columns give 2.33, so 3 rows. A source that is not an IList,
             // or a grid with no columns yet, gets no rows and no children.
-            double requiredRows = list == null ? 0 : Math.Ceiling((float)(list.Count / (float)items.MaxColumns));
+            double requiredRows = list == null ? 0 : Math.Ceiling(list.Count / (float)grid.MaxColumns);
 
             if (list != null)
             {
                 for (int row = 0; row < requiredRows; row++)
                 {
-                    items.RowDefinitions?.Add(new RowDefinition());
+                    grid.RowDefinitions?.Add(new RowDefinition());
                 }
 
                 for (int i = 0; i < list.Count; i++)
                 {
                     // Items fill the grid row by row. With 3 columns, item 4 lands in column 4 % 3
                     // = 1 of row floor(4 / 3) = 1.
-                    var c = i % items.MaxColumns;
-                    var r = (int)Math.Floor((float)i / (float)items.MaxColumns);
+                    var c = i % grid.MaxColumns;
+                    var r = (int)Math.Floor((float)i / grid.MaxColumns);
 
-                    var child = items.CreateChildView(list[i]);
+                    var child = grid.CreateChildView(list[i]);
 
                     // Each view in every row after the first gets a top margin of 20 units, which
                     // spaces the rows apart while the first row stays flush with the grid's top
@@ -191,22 +190,22 @@ namespace companion_xamarin.Views.Controls
                         child.Margin = new Thickness(0, 20, 0, 0);
                     }
 
-                    items.Children?.Add(child, c, r);
+                    grid.Children?.Add(child, c, r);
                 }
             }
         }
 
         static void OnMaxColumnsChanged(BindableObject bindable, object oldVal, object newVal)
         {
-            var items = (GridView)bindable;
+            var grid = (GridView)bindable;
 
-            items.ColumnDefinitions.Clear();
-            for (int i = 0; i < items.MaxColumns; i++)
+            grid.ColumnDefinitions.Clear();
+            for (int i = 0; i < grid.MaxColumns; i++)
             {
-                items.ColumnDefinitions.Add(new ColumnDefinition());
+                grid.ColumnDefinitions.Add(new ColumnDefinition());
             }
 
-            OnItemsSourceChanged(items, null, items.ItemsSource);
+            OnItemsSourceChanged(grid, null, grid.ItemsSource);
         }
 
         View CreateChildView(object item)

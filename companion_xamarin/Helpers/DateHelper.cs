@@ -11,9 +11,7 @@ namespace companion_xamarin.Helpers
     {
         public static string GetFormattedDate(DateTime dateTime)
         {
-            var cultureInfo = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
-            string formattedDate = dateTime.ToString(cultureInfo);
-            return formattedDate;
+            return dateTime.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern);
         }
     }
 }

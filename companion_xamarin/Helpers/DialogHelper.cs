@@ -324,7 +324,7 @@ namespace companion_xamarin.Helpers
 
             StackLayout testStackLayout = new StackLayout
             {
-                Margin = (5),
+                Margin = 5,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
                 Children =
@@ -378,7 +378,7 @@ namespace companion_xamarin.Helpers
 
             StackLayout findMeStack = new StackLayout
             {
-                Margin = (5),
+                Margin = 5,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
                 Children =

@@ -36,7 +36,7 @@ namespace companion_xamarin.Helpers
         /// Set true when the PDF viewer is pushed, so repeated taps on the tap-here text open only
         /// one modal. Nothing in this class sets it back to false; it is public, so other code can.
         /// </summary>
-        public static bool pdfWindowVisible = new bool();
+        public static bool pdfWindowVisible;
 
         /// <summary>
         /// iOS flow with three pages. The finish routine pushes the connection dialog directly,
@@ -443,9 +443,8 @@ namespace companion_xamarin.Helpers
 
         private static void TurnOnNaturalPairing()
         {
-            // Compares against the platform string "Android", so on iOS and other platforms this
-            // does nothing.
-            if (Device.RuntimePlatform == "Android")
+            // Runs on Android only, so on iOS and other platforms this does nothing.
+            if (Device.RuntimePlatform == Device.Android)
             {
                 App.DebugPrint("Calling EnableNaturalPairing() in PairingHelper...", "COMPANION2");
                 NaturalPairing.EnableNaturalPairing();
@@ -456,7 +455,7 @@ namespace companion_xamarin.Helpers
         {
             // Uses the same Android-only guard as TurnOnNaturalPairing. It is called when page1
             // appears and from ExitRoutine.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 App.DebugPrint("Calling DisableNaturalPairing() in PairingHelper...", "COMPANION2");
                 NaturalPairing.DisableNaturalPairing();
@@ -477,10 +476,10 @@ namespace companion_xamarin.Helpers
         {
             // Resolves the platform brightness service on each call. The current level is saved
             // before 0.9 is set, so a screen at 0.35 is saved as 0.35 and raised to 0.9.
-            var natChannel = DependencyService.Get<IBrightnessService>();
+            var brightnessService = DependencyService.Get<IBrightnessService>();
 
-            previousBrightness = natChannel.GetBrightness();
-            natChannel.SetBrightness(0.9f);
+            previousBrightness = brightnessService.GetBrightness();
+            brightnessService.SetBrightness(0.9f);
         }
 
         private static void DeviceBrightnessHigherNpOnBtOff()

@@ -194,7 +194,7 @@ namespace companion_xamarin.ViewModels
                 DialogHelper.SetNavigationStack(nav);
                 // The waiting dialog is pushed before validation, so each outcome must remove it:
                 // the failure branch pops it and the request routine pops to root.
-                await nav.PushAsync(new Dialog((DialogHelper.GenerateWaitingForManualRequestDialog(tokenSource))));
+                await nav.PushAsync(new Dialog(DialogHelper.GenerateWaitingForManualRequestDialog(tokenSource)));
 
                 // Validation also fills the alert fields used in the else branch.
                 if (ValidateBluetoothAddress())

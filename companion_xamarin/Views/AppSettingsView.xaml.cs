@@ -30,9 +30,9 @@ namespace companion_xamarin.Views {
         protected override void OnAppearing() {
 
             base.OnAppearing();
-            SupportLegacyLabel.IsVisible = (Device.RuntimePlatform == "Android") ? true : false;
-            SupportLegacyGrid.IsVisible = (Device.RuntimePlatform == "Android") ? true : false;
-            SupportLegacyNoteLabel.IsVisible = (Device.RuntimePlatform == "Android") ? true : false;
+            SupportLegacyLabel.IsVisible = Device.RuntimePlatform == Device.Android;
+            SupportLegacyGrid.IsVisible = Device.RuntimePlatform == Device.Android;
+            SupportLegacyNoteLabel.IsVisible = Device.RuntimePlatform == Device.Android;
             LegacyMenuLabel.IsVisible = OsRequiresBdaddrEntry();
             LegacyMenuGrid.IsVisible = OsRequiresBdaddrEntry();
             LegacyPromptingLabel.IsVisible = OsRequiresBdaddrEntry();
@@ -54,14 +54,14 @@ namespace companion_xamarin.Views {
         bool OsRequiresBdaddrEntry() {
 
             // Every platform other than iOS falls through to the version check.
-            if(Device.RuntimePlatform.Equals("iOS")) {
+            if(Device.RuntimePlatform == Device.iOS) {
                 return false;
             }
 
-            var myVersion = DependencyService.Resolve<Services.IXamarinEssentials>().GetOSVersionNumber().Split('.');
+            var versionParts = DependencyService.Resolve<Services.IXamarinEssentials>().GetOSVersionNumber().Split('.');
 
-            if(myVersion.Any()) {
-                return (Convert.ToDouble(myVersion[0]) >= 8) ? true : false;
+            if(versionParts.Any()) {
+                return Convert.ToDouble(versionParts[0]) >= 8;
             } else {
                 throw new Exception("Error: Unable to parse version string");
             }

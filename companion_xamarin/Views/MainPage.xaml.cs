@@ -39,7 +39,6 @@ namespace companion_xamarin.Views
         public MainPage()
         {
             InitializeComponent();
-            var height = DependencyService.Resolve<IXamarinEssentials>().GetDevicePixelHeight();
             BindingContext = new MenuViewModel();
             instanceCount++;
             App.DebugPrint($"***** Instance count of MainPage is now {instanceCount}", "COMPANION2");
@@ -54,7 +53,7 @@ namespace companion_xamarin.Views
             _versionAndBuild = DependencyService.Resolve<IAppVersionAndBuild>();
 
             // Without this entry, the first selection of id 0 would build a second devices page.
-            MenuPages.Add(0, (NavigationPage)Detail);
+            MenuPages.Add((int)MenuItemType.MyDevices, (NavigationPage)Detail);
         }
 
         string BuildFeedbackUrl()
@@ -78,22 +77,22 @@ namespace companion_xamarin.Views
             {
                 switch (item.Id)
                 {
-                    case 0:
+                    case (int)MenuItemType.MyDevices:
                         menuItem = "My Devices";
                         break;
-                    case 1:
+                    case (int)MenuItemType.Apps:
                         menuItem = "Apps";
                         break;
-                    case 2:
+                    case (int)MenuItemType.BuyDevices:
                         menuItem = "Buy Devices";
                         break;
-                    case 3:
+                    case (int)MenuItemType.Feedback:
                         menuItem = "Feedback";
                         break;
-                    case 4:
+                    case (int)MenuItemType.AppSettings:
                         menuItem = "App Settings";
                         break;
-                    case 5:
+                    case (int)MenuItemType.About:
                         menuItem = "About";
                         break;
                     default:
@@ -111,16 +110,16 @@ namespace companion_xamarin.Views
                 {
                     switch (item.Id)
                     {
-                        case 0:
-                        case 1:
-                        case 4:
-                        case 5:
+                        case (int)MenuItemType.MyDevices:
+                        case (int)MenuItemType.Apps:
+                        case (int)MenuItemType.AppSettings:
+                        case (int)MenuItemType.About:
                             // These target types need a parameterless constructor.
                             page = Activator.CreateInstance(item.TargetType);
                             MenuPages.Add(item.Id, new NavigationPage((Page)page));
                             break;
-                        case 2:
-                        case 3:
+                        case (int)MenuItemType.BuyDevices:
+                        case (int)MenuItemType.Feedback:
                             if (!isConnected)
                             {
                                 // Returns before caching or resetting the menu, so the menu stays
@@ -129,7 +128,7 @@ namespace companion_xamarin.Views
                                 return;
                             }
 
-                            if (item.Id == 2)
+                            if (item.Id == (int)MenuItemType.BuyDevices)
                             {
                                 page = Activator.CreateInstance(item.TargetType, item.SourceURL, item.Title);
                                 MenuPages.Add(item.Id, new NavigationPage((Page)page));

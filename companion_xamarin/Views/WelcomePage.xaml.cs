@@ -40,7 +40,7 @@ namespace companion_xamarin.Views
             wizard = new WizardController(this);
 
             // Set anonymous data sending to false by default
-            DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet("AnonymousDataAgree", "False");
+            DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet(GlobalConstants.AnonymousDataAgree, "False");
             GlobalAppSettings.SendAnonDataEnabled = false;
 
             //In app navigation
@@ -63,7 +63,7 @@ namespace companion_xamarin.Views
                     {
                         new WCheckBox
                         {
-                            Color = Color.FromHex("#448DDF"),
+                            Color = Color.FromHex(GlobalConstants.StandardBlueColor),
                             IsChecked = false,
                             Handler = (target) =>
                             {
@@ -113,7 +113,7 @@ namespace companion_xamarin.Views
         {
             // bool.ToString stores "True" or "False", the same form as the default written in the
             // constructor.
-            DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet("AnonymousDataAgree", IsChecked.ToString());
+            DependencyService.Resolve<Services.IXamarinEssentials>().PreferencesSet(GlobalConstants.AnonymousDataAgree, IsChecked.ToString());
             GlobalAppSettings.SendAnonDataEnabled = IsChecked;
         }
         private async Task FinishRoutine()

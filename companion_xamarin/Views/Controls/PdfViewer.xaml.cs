@@ -77,7 +77,6 @@ namespace companion_xamarin.Views.Controls
             // The service is fetched as the global instance on every tap rather than cached in a
             // field.
             var service = DependencyService.Get<IPrintService>(DependencyFetchTarget.GlobalInstance);
-            var isConnected = DependencyService.Resolve<Services.IXamarinEssentials>().IsConnectedToInternet();
             // Without a bound Source there is nothing to share, so the tap is ignored.
             if (Source != null)
             {

@@ -1,6 +1,6 @@
 /*
- * CustomWebView: the web view the PDF viewer hosts (002's CustomWebViewRenderer draws it on
- * Android). IPodConnectedDeviceView: the compact connected-device layout for small screens.
+ * CustomWebView: the web view the PDF viewer hosts (the Droid head's CustomWebViewRenderer draws
+ * it on Android). IPodConnectedDeviceView: the compact connected-device layout for small screens.
  * DisconnectedDeviceView: the device details header shown while the scanner is not connected.
  */
 using Xamarin.Forms;

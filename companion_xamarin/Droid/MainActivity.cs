@@ -443,19 +443,19 @@ namespace companion_xamarin.Droid
 			private bool DeviceHasSocketBdAddrPrefix(BluetoothDevice device)
 			{
 				string[] bdaddrPrefixes = ActivityInstance.Resources.GetStringArray(Resource.Array.elrizo_bdaddr_prefixes);
-				bool b = false;
+				bool hasPrefix = false;
 				foreach (String prefix in bdaddrPrefixes)
 				{
                     // The comparison ignores case, so lower-case prefixes in the resource still
                     // match upper-case Bluetooth addresses.
                     if (device.Address.StartsWith(prefix, true, new CultureInfo("en-US")))
                     {
-						b = true;
+						hasPrefix = true;
 						break;
 					}
 				}
 
-				return b;
+				return hasPrefix;
 			}
 
 			public override void OnReceive(Android.Content.Context context, Intent intent)

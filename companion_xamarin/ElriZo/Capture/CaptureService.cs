@@ -269,7 +269,7 @@ namespace ElriZo.Capture
         public static int RETRIEVEID(long propId)
         {
             // Only the low 8 bits are kept, so the property id range is 0..255 within its group.
-            return (int)(propId & (long)0xFF);
+            return (int)(propId & 0xFF);
         }
 
 
@@ -278,7 +278,7 @@ namespace ElriZo.Capture
         public static int RETRIEVESETTYPE(long propId)
         {
             // Set type is the 4-bit field at bits 16..19. For 0x00410203 it is 0x1.
-            return (int)((propId >> Helper.Shift.SETTYPE) & (long)0xF);
+            return (int)((propId >> Shift.SETTYPE) & 0xF);
         }
 
         /// @brief Retrieve a get type from the property
@@ -286,7 +286,7 @@ namespace ElriZo.Capture
         public static int RETRIEVEGETTYPE(long propId)
         {
             // Get type is the 4-bit field at bits 20..23. For 0x00410203 it is 0x4.
-            return (int)((propId >> Helper.Shift.GETTYPE) & (long)0xF);
+            return (int)((propId >> Shift.GETTYPE) & 0xF);
         }
 
         /// @brief Retrieve a group id from the property
@@ -295,7 +295,7 @@ namespace ElriZo.Capture
         {
             // The group id sits in bits 8..11 of the packed property id. Example: 0x00410203 gives
             // group 0x02 and property id 0x03 from RETRIEVEID.
-            return (int)((propId & (long)(0xF << Helper.Shift.GROUPID)) >> Helper.Shift.GROUPID);
+            return (int)((propId & (0xF << Shift.GROUPID)) >> Shift.GROUPID);
         }
 
         public static int ISCAPTURE(long propId)
@@ -303,7 +303,7 @@ namespace ElriZo.Capture
             // Nothing is masked here, so only bit 31 should be set above bit 30 for a 0/1 result.
             // A negative long input gives a large or negative value after the shift and int cast,
             // not just 1.
-            return (int)(propId >> Helper.Shift.CAPTURE);
+            return (int)(propId >> Shift.CAPTURE);
         }
 
         public static int DATACONFIRMATION(int reserved, int rumble, int beep, int led)
@@ -337,27 +337,27 @@ namespace ElriZo.Capture
         {
             // Button status bits: left 0x01, right 0x02, middle 0x04, power 0x08, ring detached
             // 0x10. The BUTTON_*PRESSED builders produce the same positions from a 0/1 flag.
-            return ((buttonsStatus & 0x01) == 0x01) ? true : false;
+            return (buttonsStatus & 0x01) == 0x01;
         }
 
         public static bool BUTTON_ISRIGHTPRESSED(int buttonsStatus)
         {
-            return ((buttonsStatus & 0x02) == 0x02) ? true : false;
+            return (buttonsStatus & 0x02) == 0x02;
         }
 
         public static bool BUTTON_ISMIDDLEPRESSED(int buttonsStatus)
         {
-            return ((buttonsStatus & 0x04) == 0x04) ? true : false;
+            return (buttonsStatus & 0x04) == 0x04;
         }
 
         public static bool BUTTON_ISPOWERPRESSED(int buttonsStatus)
         {
-            return ((buttonsStatus & 0x08) == 0x08) ? true : false;
+            return (buttonsStatus & 0x08) == 0x08;
         }
 
         public static bool BUTTON_ISRINGDETACHED(int buttonsStatus)
         {
-            return ((buttonsStatus & 0x10) == 0x10) ? true : false;
+            return (buttonsStatus & 0x10) == 0x10;
         }
 
         public static int BUTTON_LEFTPRESSED(int pressed)
@@ -581,13 +581,13 @@ namespace ElriZo.Capture
         /// <summary>
         /// Returns null for a null SDK version, so CapturePropertyService.Version can be null.
         /// </summary>
-        private static ICaptureVersionService CaptureVersionToService(ICaptureVersion version2)
+        private static ICaptureVersionService CaptureVersionToService(ICaptureVersion sdkVersion)
         {
             CaptureVersionService version = null;
-            if (version2 != null)
+            if (sdkVersion != null)
             {
                 version = new CaptureVersionService();
-                version.SetVersion(version2.dwMajor, version2.dwMiddle, version2.dwMinor, version2.dwBuild, version2.wMonth, version2.wDay, version2.wYear, version2.wHour, version2.wMinute);
+                version.SetVersion(sdkVersion.dwMajor, sdkVersion.dwMiddle, sdkVersion.dwMinor, sdkVersion.dwBuild, sdkVersion.wMonth, sdkVersion.wDay, sdkVersion.wYear, sdkVersion.wHour, sdkVersion.wMinute);
             }
             return version;
         }
@@ -623,9 +623,8 @@ namespace ElriZo.Capture
             CaptureDeviceInfoService deviceInfoService = null;
             if (deviceInfo != null)
             {
-                String guid = deviceInfo.Guid;
                 deviceInfoService = new CaptureDeviceInfoService();
-                deviceInfoService.Initialize(guid, deviceInfo.Name, deviceInfo.Type);
+                deviceInfoService.Initialize(deviceInfo.Guid, deviceInfo.Name, deviceInfo.Type);
             }
             return deviceInfoService;
         }

@@ -25,7 +25,7 @@ namespace wizard_xamarin.Global
         /// The bare 0 converts implicitly to a Thickness of zero on every side; WButton uses it as
         /// its default margin.
         /// </summary>
-        public static readonly Thickness ButtonThicknes = 0;
+        public static readonly Thickness ButtonThickness = 0;
         public static readonly int ButtonWidth = 170; 
 
         // Button Colors
@@ -51,7 +51,7 @@ namespace wizard_xamarin.Global
         {
             Setters = {
                 new Setter { Property = Button.CornerRadiusProperty, Value = 10 },
-                new Setter { Property = Button.BackgroundColorProperty, Value = Color.FromHex("#448DDF") },
+                new Setter { Property = Button.BackgroundColorProperty, Value = ButtonDefaultColor },
                 new Setter { Property = Button.TextColorProperty, Value = Color.White },
                 new Setter { Property = Button.HorizontalOptionsProperty, Value = LayoutOptions.CenterAndExpand },
                 new Setter { Property = Button.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand },
@@ -69,7 +69,7 @@ namespace wizard_xamarin.Global
             Setters = {
                 new Setter { Property = Button.CornerRadiusProperty, Value = 10 },
                 new Setter { Property = Button.BackgroundColorProperty, Value = Color.Transparent },
-                new Setter { Property = Button.TextColorProperty, Value = Color.FromHex("#448DDF") },
+                new Setter { Property = Button.TextColorProperty, Value = ButtonDefaultColor },
                 new Setter { Property = Button.HorizontalOptionsProperty, Value = LayoutOptions.CenterAndExpand },
                 new Setter { Property = Button.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand },
                 new Setter { Property = Button.PaddingProperty, Value = new Thickness(5, 5, 5, 5) },
@@ -83,14 +83,14 @@ namespace wizard_xamarin.Global
         // Font Constants
         public static readonly double TextFontSize = 17;
         /// <summary>
-        /// Default FontFamily for WText, used together with TextFontSize and TextFontAtts; the
+        /// Default FontFamily for WText, used together with TextFontSize and TextFontAttributes; the
         /// default font's family is none, so the platform's own font is used.
         /// </summary>
-        public static readonly string TextFontFam = Font.Default.FontFamily;
-        public static readonly FontAttributes TextFontAtts = FontAttributes.None;
+        public static readonly string TextFontFamily = Font.Default.FontFamily;
+        public static readonly FontAttributes TextFontAttributes = FontAttributes.None;
 
         // TextAlignment
-        public static readonly TextAlignment TextTxtAlgn = TextAlignment.Center;
+        public static readonly TextAlignment TextHorizontalAlignment = TextAlignment.Center;
 
         // Padding
         public static readonly Thickness TextThickness = new Thickness(50, 0, 50, 0);
@@ -112,7 +112,7 @@ namespace wizard_xamarin.Global
         // Navigation
 
         // Sizing Constants
-        public static readonly int NavCornerRadious = 40;
+        public static readonly int NavCornerRadius = 40;
         public static readonly int NavHeightRequest = 60;
         public static readonly int NavEmptyButtonHeightRequest = 40;
         public static readonly int NavWidthRequest = 80;
@@ -121,7 +121,7 @@ namespace wizard_xamarin.Global
         public static readonly double NavOpacity = 0.5;
         public static readonly Color NavBackgroundColor = Color.FromHex("#F7F7F7");
 
-        // Nvigation Buttons
+        // Navigation Buttons
         // Image Sources
         public static readonly string BackImageSource = "BackButton.png";
         /// <summary>
@@ -144,7 +144,7 @@ namespace wizard_xamarin.Global
         /// </summary>
         public static readonly Color IndexUnsel = Color.FromHex("#CECDCD");
 
-        // Thickick
+        // Thickness
         public static readonly Thickness NavButtonMargin = new Thickness(20, 10, 20, 10);
 
         // Dots Attributes
@@ -160,12 +160,12 @@ namespace wizard_xamarin.Global
         public static readonly int Dots_Maximum = 10;
         public static readonly int Dots_MarginTop = 20;
         public static readonly int Dots_MarginBottom = 10;
-        public static readonly Thickness Dots_Marging = new Thickness(3, 0, 3, 0);
+        public static readonly Thickness Dots_Margin = new Thickness(3, 0, 3, 0);
 
         // Exit Button
         public static readonly int ExitButtonHeight = 35;
         public static readonly int ExitButtonWidth = 35;
-        public static readonly int ExitButtonMarging = 10;
+        public static readonly int ExitButtonMargin = 10;
         public static readonly string ExitButtonSource = "ExitButton.png";
         public static readonly Thickness iOSExitButtonMargin = new Thickness(0, 25, 0, 0);
         public static readonly Thickness AndroidExitButtonMargin = new Thickness(0, 0, 0, 0);
@@ -193,7 +193,7 @@ namespace wizard_xamarin.Global
         /// Unlike its neighbours, this indexes the navigation bar's StackLayout, not the main grid:
         /// back button at BackButtonIndex 0, dots at 1, next button at NextButtonIndex 2.
         /// </summary>
-        public static readonly int DotsGrindIndex = 1;
+        public static readonly int DotsGridIndex = 1;
         public static readonly int BackButtonIndex = 0;
         public static readonly int NextButtonIndex = 2;
 

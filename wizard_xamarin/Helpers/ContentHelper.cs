@@ -51,12 +51,12 @@ namespace wizard_xamarin.Helpers
 
         private static StackLayout GenerateBitmapArea()
         {
-            var stackbtoolbar = new StackLayout
+            var bitmapArea = new StackLayout
             {
                 VerticalOptions = LayoutOptions.Fill
             };
 
-            return stackbtoolbar;
+            return bitmapArea;
         }
     }
 }

@@ -83,7 +83,7 @@ namespace wizard_xamarin.Helpers
                             WidthRequest = Constants.Dots_Width,
                             BorderWidth = Constants.Dots_BorderWidth,
                             CornerRadius = Constants.Dots_CornerRadius,
-                            Margin = Constants.Dots_Marging,
+                            Margin = Constants.Dots_Margin,
                             HorizontalOptions = LayoutOptions.Center,
                             VerticalOptions = LayoutOptions.Center,
                             BackgroundColor = i == currentIndex ?

@@ -17,7 +17,7 @@ namespace wizard_xamarin.Helpers
             var result = new CarouselItem
             {
                 Id = request.Id,
-                Content = GenertateMainScrollView(request),
+                Content = GenerateMainScrollView(request),
             };
 
             return result;
@@ -34,7 +34,7 @@ namespace wizard_xamarin.Helpers
                 BackgroundColor = Color.Transparent,
                 HeightRequest = Constants.ExitButtonHeight,
                 WidthRequest = Constants.ExitButtonWidth,
-                Margin = Constants.ExitButtonMarging,
+                Margin = Constants.ExitButtonMargin,
                 VerticalOptions = LayoutOptions.End,
                 HorizontalOptions = LayoutOptions.End
             };
@@ -74,7 +74,7 @@ namespace wizard_xamarin.Helpers
         /// FillTopPage chooses between two top margins, and a null BackgroundColor falls back to
         /// the default color.
         /// </summary>
-        private static ScrollView GenertateMainScrollView(AddPageRequest request)
+        private static ScrollView GenerateMainScrollView(AddPageRequest request)
         {
             var result = new ScrollView
             {

@@ -40,7 +40,7 @@ namespace wizard_xamarin.Models.Elements
         /// <summary>
         /// Margins for a button.
         /// </summary>
-        public Thickness Margins { get; set; } = Constants.ButtonThicknes;
+        public Thickness Margins { get; set; } = Constants.ButtonThickness;
 
         /// <summary>
         /// Style of the button.

@@ -29,7 +29,7 @@ namespace wizard_xamarin.Models.Elements
         /// <summary>
         /// Font Family.
         /// </summary>
-        public string FontFamily { get; set; } = TextFontFam;
+        public string FontFamily { get; set; } = TextFontFamily;
 
         /// <summary>
         /// Color of the Text.
@@ -39,12 +39,12 @@ namespace wizard_xamarin.Models.Elements
         /// <summary>
         /// Font Attributes (Bold, Italic, etc).
         /// </summary>
-        public FontAttributes FontAttributes { get; set; } = TextFontAtts;
+        public FontAttributes FontAttributes { get; set; } = TextFontAttributes;
 
         /// <summary>
         /// Alignment of the text contained in the label.
         /// </summary>
-        public TextAlignment TextAlignment { get; set; } = TextTxtAlgn;
+        public TextAlignment TextAlignment { get; set; } = TextHorizontalAlignment;
 
         /// <summary>
         /// Marging for this element.

@@ -290,12 +290,11 @@ namespace wizard_xamarin.Models.Pages
             // !NextValue alone.
             bool finalValidation = false;
             NextValue = bool.Parse(IsLeftChange.ToString());
-            // prevIndex holds the target index: at CurrentIndex 2, a forward request gives 3 and a
-            // back request gives 1.
-            int prevIndex = CurrentIndex + (NextValue ? 1 : -1);
+            // At CurrentIndex 2, a forward request targets 3 and a back request 1.
+            int targetIndex = CurrentIndex + (NextValue ? 1 : -1);
 
             // Out-of-range targets, such as back from index 0, only re-enable the buttons.
-            if (prevIndex >= 0 && prevIndex < Items.Count)
+            if (targetIndex >= 0 && targetIndex < Items.Count)
             {  
                 if (NextValue)
                 {
@@ -308,14 +307,14 @@ namespace wizard_xamarin.Models.Pages
                 {
                     // CurrentIndex changes first, so the routine calls below find the page just
                     // left at CurrentIndex minus or plus one.
-                    CurrentIndex = prevIndex;
+                    CurrentIndex = targetIndex;
 
                     // Animation
-                    carouselView.SelectedIndex = prevIndex;
+                    carouselView.SelectedIndex = targetIndex;
 
                     // Moving back from the last page gives false here, which restores the next
                     // image and ChangePageCommand.
-                    bool lastPage = prevIndex + 1 == Items.Count;
+                    bool lastPage = targetIndex + 1 == Items.Count;
 
                     ChangeNextButtonSource(lastPage);
                 }
@@ -471,7 +470,7 @@ namespace wizard_xamarin.Models.Pages
         {
             // Dot child i stands for page i: at CurrentIndex 2 the third dot is painted IndexSel
             // and all others IndexUnsel.
-            StackLayout PagesIndex = GetNavigationStackLayout().Children[DotsGrindIndex] as StackLayout;
+            StackLayout PagesIndex = GetNavigationStackLayout().Children[DotsGridIndex] as StackLayout;
 
             currentIndex = currentIndex ?? CurrentIndex;
 
@@ -504,7 +503,7 @@ namespace wizard_xamarin.Models.Pages
             // Reads the pages back from the CardsView's ItemsSource, where the foreach casts every
             // item to CarouselItem. Each item with SideBySideApply set has its Content laid out
             // again for the page's current width and height.
-            foreach(CarouselItem item in ((CardsView)((Grid)((ContentView)MainPage.Content).Content).Children[0]).ItemsSource)
+            foreach(CarouselItem item in ((CardsView)((Grid)((ContentView)MainPage.Content).Content).Children[CarouselGridIndex]).ItemsSource)
             {
                 if(item.SideBySideApply)
                 {

@@ -31,8 +31,6 @@ namespace wizard_xamarin
 
         public CarouselItem AddPage(AddPageRequest request)
         {
-            var deviceHeigth = GlobalHelper.GetDeviceWidth();
-
             // The lookup by Id makes AddPage idempotent: a second call with an existing Id returns
             // the stored item instead of creating a new one, so later elements are appended to
             // that same page.

@@ -39,7 +39,7 @@ namespace wizard_xamarin.Helpers
                     Text = request.LeftButton?.Item1,
                     Handler = request.LeftButton?.Item2,
                     Style = Constants.ButtonStyle.Primary,
-                    Margins = new Thickness(10, 0, 0, 0)
+                    Margins = Constants.PrimaryButtonMargins
                 };
             }
 

@@ -79,7 +79,7 @@ namespace wizard_xamarin.Models.Elements
 
             // Handler's current delegate is read once here, so assigning Handler after Build does
             // not reach buttons already built; a null Handler subscribes nothing.
-            view.Clicked += Handler ?? Handler;
+            view.Clicked += Handler;
 
             return view;
         }

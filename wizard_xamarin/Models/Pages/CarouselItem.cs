@@ -43,12 +43,9 @@ namespace wizard_xamarin.Models.Pages
 
         public CarouselItem AddWElement(IWElement source)
         {
-            var sourceType = source.GetType();
             // The comparison is by exact type, so a class derived from WImage is not equal to it
             // and goes to the stacked area.
-            var targetType = new WImage().GetType();
-
-            if (sourceType.Equals(targetType))
+            if (source.GetType() == typeof(WImage))
                 AddToBitmapArea(source);
             else
                 AddToStackArea(source);

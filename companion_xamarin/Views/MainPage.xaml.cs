@@ -149,9 +149,9 @@ namespace companion_xamarin.Views
                 }
 
                 // page is set only on creation, so Init runs once per page and not on revisits.
-                if (page != null && page is BaseContentPage)
+                if (page is BaseContentPage basePage)
                 {
-                    ((BaseContentPage)page).Init(item.SourceURL, item.SourceType);
+                    basePage.Init(item.SourceURL, item.SourceType);
                 }
 
                 Detail = MenuPages[item.Id];

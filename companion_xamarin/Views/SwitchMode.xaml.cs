@@ -84,7 +84,7 @@ namespace companion_xamarin.Views
                 .AddWElement(new WImage { Source = "manage_your_devices.png", Height = 100, Aspect = Aspect.AspectFit })
                 .AddBackButtonText("BackButton.png")
                 .AddNextButtonText("FinishButton.png")
-                .AddExitButton(true, new Action(async () => await MoveToMyDevices()))
+                .AddExitButton(true, async () => await MoveToMyDevices())
                 .AddSideBySideLayout();
 
             // The iOS page 2 image name comes from AppResources, so it can change with the
@@ -100,8 +100,8 @@ namespace companion_xamarin.Views
                 .AddWElement(new WImage { Source = AppResources.switch_mode_basic_mode_1, Aspect = Aspect.AspectFit, Width = 20})
                 .AddBackButtonText("BackButton.png")
                 .AddNextButtonText("FinishButton.png")
-                .AddOnAppearing(new Action(async () => await ResetScanner()))
-                .AddExitButton(true, new Action(async () => await MoveToMyDevices()))
+                .AddOnAppearing(async () => await ResetScanner())
+                .AddExitButton(true, async () => await MoveToMyDevices())
                 .AddSideBySideLayout();
 
             // The final iOS page uses its second image, also taken from AppResources.
@@ -116,11 +116,11 @@ namespace companion_xamarin.Views
                 .AddWElement(new WImage { Source = AppResources.switch_mode_basic_mode_2, Aspect = Aspect.AspectFit, Width = 20 })
                 .AddBackButtonText("BackButton.png")
                 .AddNextButtonText("FinishButton.png")
-                .AddExitButton(true, new Action(async () => await MoveToMyDevices()))
+                .AddExitButton(true, async () => await MoveToMyDevices())
                 .AddSideBySideLayout();
 
             // Finishing leads to the same place as the exit button: the navigation root.
-            wizard.SetFinishRoutine(new Action(async () => await MoveToMyDevices()));
+            wizard.SetFinishRoutine(async () => await MoveToMyDevices());
         }
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace companion_xamarin.Views
                 .AddWElement(new WImage { Source = "manage_your_devices.png", Height = 100, Aspect = Aspect.AspectFit })
                 .AddBackButtonText("BackButton.png")
                 .AddNextButtonText("FinishButton.png")
-                .AddExitButton(true, new Action(async () => await MoveToMyDevices()))
+                .AddExitButton(true, async () => await MoveToMyDevices())
                 .AddSideBySideLayout();
 
             // Android page 2 shows HID_android.png and resets the scanner on appearing, as the iOS
@@ -156,8 +156,8 @@ namespace companion_xamarin.Views
                 .AddWElement(new WImage { Source = "HID_android.png", Aspect = Aspect.AspectFit, Width = 20 })
                 .AddBackButtonText("BackButton.png")
                 .AddNextButtonText("FinishButton.png")
-                .AddOnAppearing(new Action(async () => await ResetScanner()))
-                .AddExitButton(true, new Action(async () => await MoveToMyDevices()))
+                .AddOnAppearing(async () => await ResetScanner())
+                .AddExitButton(true, async () => await MoveToMyDevices())
                 .AddSideBySideLayout();
 
             // The last Android page shows pairHID_android.png and has no appearing action.
@@ -172,11 +172,11 @@ namespace companion_xamarin.Views
                 .AddWElement(new WImage { Source = "pairHID_android.png", Aspect = Aspect.AspectFit, Width = 20 })
                 .AddBackButtonText("BackButton.png")
                 .AddNextButtonText("FinishButton.png")
-                .AddExitButton(true, new Action(async () => await MoveToMyDevices()))
+                .AddExitButton(true, async () => await MoveToMyDevices())
                 .AddSideBySideLayout();
 
             // As on iOS, finishing pops to the navigation root.
-            wizard.SetFinishRoutine(new Action(async () => await MoveToMyDevices()));
+            wizard.SetFinishRoutine(async () => await MoveToMyDevices());
         }
     }
 }

@@ -13,7 +13,7 @@ namespace companion_xamarin.Views.Controls
     {
 
         public static readonly BindableProperty IsSmallScreenProperty =
-            BindableProperty.Create("IsSmallScreen", typeof(bool), typeof(ConnectedDeviceView), false, BindingMode.OneWay , null ,new BindableProperty.BindingPropertyChangedDelegate(IsSmallScreenPropertyChanged));
+            BindableProperty.Create(nameof(IsSmallScreen), typeof(bool), typeof(ConnectedDeviceView), false, BindingMode.OneWay , null , IsSmallScreenPropertyChanged);
 
 
         public ConnectedDeviceView()
